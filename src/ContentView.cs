@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Resources;
+
+using EIBA.Interop.EtecDOM;
+
+namespace BRATAZO.Dalie64PlugIn
+{
+    public partial class ContentView : UserControl, IProgressIndicator
+    {
+
+        public static string MENUKEY_FILE   = "FILE";
+        public static string MENUKEY_TOOLS  = "TOOLS";
+
+
+        private IDevice _device;
+        private IProgressIndicator _progressIndicator;
+		private Bratazo.Diagnostics.Trace _trace;
+		private ControllerItem _selectedItem;
+
+		public ContentView()
+        {
+            InitializeComponent();
+        }
+
+		/// <summary>
+		/// The base view returns null, so callers must check for null before adding the items.
+		/// </summary>
+		public virtual List<ToolStripItem> ToolstripItems
+		{
+			get
+			{
+				return null;
+			}
+		}
+
+		public virtual Dictionary<String, ToolStripItem[]> ToolStripMenuItems
+		{
+			get
+			{
+				return null;
+			}
+		}
+
+		protected virtual void SetTexts( ) 
+		{ 
+		}
+
+		/// <summary>
+		/// Overrides should call the base so that SetTexts runs every time the view appears.
+		/// </summary>
+		public virtual void ViewDidAppear() 
+		{
+			SetTexts( );
+		}
+
+		public virtual void ViewDidDisappear() { }
+
+        public IDevice Device
+        {
+            get { return _device; }
+            set { _device = value; }
+        }
+
+        public IProgressIndicator ProgressIndicator
+        {
+            get { return _progressIndicator; }
+            set { _progressIndicator = value; }
+        }
+
+		public ControllerItem SelectedItem
+		{
+			get { return _selectedItem; }
+			set {_selectedItem = value; }
+		}
+
+		
+        #region IProgressIndicator Members
+
+        /// <summary>
+        /// Progress updates are dropped silently until a ProgressIndicator is assigned.
+        /// </summary>
+        public void SetProgressValue(int value)
+        {
+            if (_progressIndicator != null)
+            {
+                _progressIndicator.SetProgressValue(value);
+            }
+        }
+
+        public void SetProgressText(string value)
+        {
+            if (_progressIndicator != null)
+            {
+                _progressIndicator.SetProgressText(value);
+            }
+        }
+
+        public void ResetProgressIndicator()
+        {
+            SetProgressValue(0);
+            SetProgressText("");
+        }
+
+        #endregion
+
+        protected delegate void ShowMessageBoxDelegate(String caption, String text);
+
+        protected void ShowMessageBox(String caption, String text )
+        {
+            // BeginInvoke posts the call to the UI thread and returns at once, so the worker
+            // thread does not wait for the box to be closed.
+            if (InvokeRequired)
+            {
+                ShowMessageBoxDelegate del = ShowMessageBox;
+                this.BeginInvoke(del, caption, text);
+                return;
+            }
+
+            // Passing this as owner makes the box modal to the window that contains the view.
+            MessageBox.Show(this, text, caption);
+        }
+
+		protected Bratazo.Diagnostics.Trace Trace
+		{
+			get
+			{
+				if (null == _trace)
+				{
+					// Created once per instance on first use. The module name is the runtime type,
+					// so each derived view traces under its own name.
+					_trace = new Bratazo.Diagnostics.Trace("DALI", GetType().Name, true);
+				}
+				return _trace;
+			}
+		}
+    }
+}

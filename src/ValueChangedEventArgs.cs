@@ -1,0 +1,30 @@
+using EIBA.Interop.EtecDOM;
+using System;
+
+namespace BRATAZO.Dalie64PlugIn
+{
+	/// <summary>
+	/// Carries the changed device parameter. The public field and the property return the same
+	/// reference.
+	/// </summary>
+	public class ValueChangedEventArgs : EventArgs
+	{
+		public IDeviceParameter _deviceParamter;
+
+		public ValueChangedEventArgs(IDeviceParameter deviceParamter)
+		{
+			_deviceParamter = deviceParamter;
+		}
+
+		public IDeviceParameter DeviceParamter
+		{
+			get
+			{
+				return _deviceParamter;
+			}
+		}
+
+
+	}
+
+}
