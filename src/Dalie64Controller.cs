@@ -1662,7 +1662,7 @@ namespace BRATAZO.Dalie64PlugIn
 				bytesEFX_Mode[n] = efx.Mode;
 				foreach (EffectStep s in efx.Steps)
 				{
-					if (k >= MAX_EFXSTEPCOUNT)
+					if (k >= MAX_EFXSTEPCOUNT * 4)
 					{
 						break;
 					}
@@ -1670,7 +1670,7 @@ namespace BRATAZO.Dalie64PlugIn
 					// table do not match positions in efx.Steps.
 					if (s.Item != null)
 					{
-						if (n <= k)
+						if (n < MAX_EFXCOUNT)
 						{
 							bytesEFX_Step[k] = (byte)n;	// target effect (all 8 bits)
 						}

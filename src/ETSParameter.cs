@@ -214,14 +214,15 @@ namespace BRATAZO.Dalie64PlugIn
         }
 
         /// <summary>
-        /// Scans every descendant parameter and writes each name to the trace, but always returns
-        /// 0.
+        /// Scans every descendant parameter and writes each name to the trace; returns EMConvTyp
+        /// for a converter (ECG Type 1), else 0.
         /// </summary>
         public int ConverterType
         {
             get
             {
                 int ecgType = 0;
+                int converterType = 0;
                 IDeviceParameter[] parameterList = GetDeviceParameter();
                 foreach (IDeviceParameter pl in parameterList)
                 {
@@ -243,7 +244,7 @@ namespace BRATAZO.Dalie64PlugIn
                     {
                         if (ecgType == 1)
                         {
-                            int val = Convert.ToInt32(pl.Value);
+                            converterType = Convert.ToInt32(pl.Value);
                         }
                     }
                     if (pl.Name == "GroupAssign")
@@ -254,7 +255,7 @@ namespace BRATAZO.Dalie64PlugIn
                         }
                     }
                 }
-                return 0;
+                return converterType;
             }
         }
 

@@ -93,6 +93,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
             dataGridView.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.DataGridView_CellFormatting);
             dataGridView.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.DataGridView_DataBindingComplete);
             dataGridView.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.DataGridView_CellEndEdit);
+            dataGridView.EditingControlKeyDown += new KeyEventHandler(this._ctl_KeyDown);
             treeViewDeviceECGs.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.TreeViewDeviceECGs_ItemDrag);
             dataGridView.MouseMove += new System.Windows.Forms.MouseEventHandler(this.DataGridView_MouseMove);
             dataGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.DataGridView_DragDrop);
@@ -176,6 +177,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
             get
             {
                 Dictionary<string, ToolStripItem[]> items = new Dictionary<string, ToolStripItem[]>();
+                items.Add(MENUKEY_FILE, new ToolStripItem[] { importToolStripMenuItem, exportToolStripMenuItem });
                 items.Add(MENUKEY_TOOLS, new ToolStripItem[] { syncToolStripMenuItem, 
                                                                downloadToolStripMenuItem, 
                                                                new ToolStripSeparator(), 
@@ -846,9 +848,8 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                         {
                             break;
                         }
-                        // i is never incremented in this loop, so the progress value stays at 0 on
-                        // every pass.
                         SetProgressValue(2 * i);
+                        i++;
                         //wait for repsonse
                         System.Threading.Thread.Sleep(5000);
                         Application.DoEvents();

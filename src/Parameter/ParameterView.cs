@@ -174,15 +174,15 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
         }
 
         /// <summary>
-        /// A new dictionary is built on every read. Backup and Restore go under the File key, and
-        /// Read description goes under Tools.
+        /// A new dictionary is built on every read. Import, Export, Backup and Restore go under the
+        /// File key, and Read description goes under Tools.
         /// </summary>
         public override Dictionary<string, ToolStripItem[]> ToolStripMenuItems
         {
             get
             {
                 Dictionary<string, ToolStripItem[]> menupoints = new Dictionary<string, ToolStripItem[]>();
-                menupoints.Add(MENUKEY_FILE, new ToolStripItem[] { this.backupToolStripMenuItem, this.restoreToolStripMenuItem });
+                menupoints.Add(MENUKEY_FILE, new ToolStripItem[] { this.importToolStripMenuItem, this.exportToolStripMenuItem, this.backupToolStripMenuItem, this.restoreToolStripMenuItem });
                 menupoints.Add(MENUKEY_TOOLS, new ToolStripItem[] { this.readDescriptionToolStripMenuItem });
                 return menupoints;
             }

@@ -603,7 +603,7 @@ namespace BRATAZO.Dalie64PlugIn.Scenes
                 try
                 {
                     // When IP is disabled, a null address is passed to the connection.
-                    string ipAddress = Dalie64Controller.Instance.IPEnabled ? Dalie64Controller.Instance.IP : null;
+                    System.Net.IPAddress ipAddress = Dalie64Controller.Instance.IPEnabled ? Dalie64Controller.Instance.IP : null;
                     using (var connection = new IPDeviceConnection(ipAddress, Dalie64Controller.Instance.Port, this.Handle, this.Device))
                     {
                         Dalie64Controller.Instance.WriteScenes(connection, this);

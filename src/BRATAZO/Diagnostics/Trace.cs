@@ -6,8 +6,8 @@ using System.Threading;
 namespace Bratazo.Diagnostics
 {
     /// <summary>
-    /// Every output method has an empty body, so calls never write anything, whatever Enabled is
-    /// set to.
+    /// While Enabled, every output method writes one line, prefixed with the thread, module and
+    /// method, to System.Diagnostics.Trace under the trace's category.
     /// </summary>
     public class Trace
     {
@@ -33,63 +33,85 @@ namespace Bratazo.Diagnostics
 
         public void Separator()
         {
-
+            Write(null, "----------------------------------------");
         }
 
         public void WriteLine(string message)
         {
+            Write(null, message);
         }
 
         public void WriteLine(string method, string message)
         {
+            Write(method, message);
         }
 
         public void WriteLine(String method, String formatString, params object[] args)
         {
+            if (_enabled) Write(method, GetFormattedString(formatString, args));
         }
 
         public void WriteLine(String method, Object value)
         {
+            Write(method, Convert.ToString(value));
         }
 
         public void WriteLine(String method, Exception exception)
         {
+            Write(method, Convert.ToString(exception));
         }
 
         public void WriteLine(Object value)
         {
+            Write(null, Convert.ToString(value));
         }
 
         public void Enter(String methodName)
         {
+            Write(methodName, "Enter");
         }
 
         public void Enter(String methodName, String message)
         {
+            Write(methodName, "Enter: " + message);
         }
 
         public void Enter(String methodName, Object value)
         {
+            Write(methodName, "Enter: " + Convert.ToString(value));
         }
 
         public void Enter(String methodName, String formatString, params Object[] args)
         {
+            if (_enabled) Write(methodName, "Enter: " + GetFormattedString(formatString, args));
         }
 
         public void Leave(String methodName)
         {
+            Write(methodName, "Leave");
         }
 
         public void Leave(String methodName, String message)
         {
+            Write(methodName, "Leave: " + message);
         }
 
         public void Leave(String methodName, Object value)
         {
+            Write(methodName, "Leave: " + Convert.ToString(value));
         }
 
         public void Leave(String methodName, String formatString, params Object[] args)
         {
+            if (_enabled) Write(methodName, "Leave: " + GetFormattedString(formatString, args));
+        }
+
+        private void Write(String methodName, String text)
+        {
+            if (_enabled)
+            {
+                System.Diagnostics.Trace.WriteLine(GetPrefix(methodName) + text, _category);
+            }
         }
 
         private String GetFormattedString(String formatString, params Object[] args)

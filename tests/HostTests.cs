@@ -1,0 +1,82 @@
+using System.Linq;
+using BRATAZO.Dalie64PlugIn;
+using EIBA.Interop.EtecDOM;
+using EIBA.Interop.EtecFwk;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs that run through the host's interop: Ets3Helper, and the export and import of ETS
+    /// parameters.
+    /// </summary>
+    public class HostTests
+    {
+        [Fact]
+        public void Ets3HelperReadsTheHostsLanguageAndAddressStyle()
+        {
+            using (var session = new Session())
+            {
+                // Read once, when the type is first used.
+                LocaliseClass.DefaultLCID = 0x0407;
+                FormatterParserClass.TwoLevelGroupAddresses = true;
+
+                Assert.Equal(0x0407u, Ets3Helper.CurrentRunningEts3Language);
+                Assert.True(Ets3Helper.UsesTwoLevelGroupaddresses);
+                Assert.Equal(8, Ets3Helper.ConvertCommunicationLengthToSizeInBits(7));
+                Assert.Equal(16, Ets3Helper.ConvertCommunicationLengthToSizeInBits(8));
+                Assert.Equal(-1, Ets3Helper.ConvertCommunicationLengthToSizeInBits(15));
+
+                DeviceCommunicationObject groupObject = session.Device.CommunicationObjects.First(o => o.CommunicationObjectNumber == 23 + 9);
+                Assert.Equal("GRP2Select", Ets3Helper.GetVisibilityParameterFor(groupObject).Name);
+            }
+        }
+
+        [Fact]
+        public void OneEcgsParametersExportAndImportIntoAnother()
+        {
+            using (var session = new Session())
+            {
+                ETSECG ecg1 = session.Controller.ECGs[0], ecg2 = session.Controller.ECGs[1];
+                Session.Param(ecg1, "ECG Type").Value = 1;
+                Session.Param(ecg1, "EMConvTyp").Value = 2;
+                Session.Param(ecg1, "GroupAssign").Value = 7;
+
+                var xml = ecg1.ETSParameter.ToXml();
+                ecg2.ETSParameter.BeginImport();
+                ecg2.ETSParameter.ImportFromXml(xml.DocumentElement, null);
+                ecg2.ETSParameter.EndImport();
+
+                Assert.Equal(1, Session.Param(ecg2, "ECG Type").Value);
+                Assert.Equal(2, Session.Param(ecg2, "EMConvTyp").Value);
+                Assert.Equal(7, Session.Param(ecg2, "GroupAssign").Value);
+                Assert.Equal(2, ecg2.ConverterType);
+                // The source and the other ECGs keep their values.
+                Assert.Equal(0, Session.Param(session.Controller.ECGs[2], "ECG Type").Value);
+            }
+        }
+
+        [Fact]
+        public void AllParametersExportAndReadBack()
+        {
+            using (var session = new Session())
+            {
+                IDeviceParameter port = session.Controller.ETSParameter.GetWithID(ETSParameter.ETS_CURRENTPORT_KEY).DeviceParameter;
+                ETSECG ecg = session.Controller.ECGs[3];
+                port.Value = 4711;
+                ecg.Description = "Hall";
+                Session.Param(ecg, "EMwithCBat").Value = 1;
+
+                var xml = session.Controller.ETSParameter.ToXml();
+                port.Value = 1;
+                ecg.Description = "";
+                Session.Param(ecg, "EMwithCBat").Value = 0;
+                session.Controller.ETSParameter.ReadFromXml(xml.DocumentElement);
+
+                Assert.Equal(4711m, port.Value);
+                Assert.Equal("Hall", Session.Param(ecg, "ECG4").Value);
+                Assert.Equal(1, ecg.CentralBattery);
+            }
+        }
+    }
+}
