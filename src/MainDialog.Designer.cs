@@ -162,9 +162,8 @@ namespace BRATAZO.Dalie64PlugIn
             // 
             // toolStripDeviceAddress
             // 
-            this.toolStripDeviceAddress.AutoSize = false;
             this.toolStripDeviceAddress.Name = "toolStripDeviceAddress";
-            this.toolStripDeviceAddress.Size = new System.Drawing.Size(260, 25);
+            this.toolStripDeviceAddress.Size = new System.Drawing.Size(260, 22);
             this.toolStripDeviceAddress.IPAdressChanged += new System.EventHandler(this.ToolStripDeviceAddress_IPAdressChanged);
             this.toolStripDeviceAddress.PortChanged += new System.EventHandler(this.ToolStripDeviceAddress_PortChanged);
             this.toolStripDeviceAddress.IPEnabledChanged += new System.EventHandler(this.ToolStripDeviceAddress_IPEnabledChanged);

@@ -27,6 +27,9 @@ namespace BRATAZO.Dalie64PlugIn
         public MainDialog(IDevice device)
         {
             InitializeComponent();
+            // Mono sizes a hosted control by its own size, not the item's; without this the
+            // address box wraps below the check box and is cut off.
+            toolStripDeviceAddress.Control.MinimumSize = new System.Drawing.Size(260, 30);
 
             foreach (ContentView view in new ContentView[] { parameterView, commisioningView, scenesView, effectsView })
             {
