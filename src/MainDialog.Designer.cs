@@ -203,25 +203,33 @@ namespace BRATAZO.Dalie64PlugIn
             // parameterView
             // 
             this.parameterView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.parameterView.Location = new System.Drawing.Point(0, 0);
             this.parameterView.Name = "parameterView";
+            this.parameterView.Size = new System.Drawing.Size(860, 516);
             this.parameterView.Visible = false;
             // 
             // commisioningView
             // 
             this.commisioningView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.commisioningView.Location = new System.Drawing.Point(0, 0);
             this.commisioningView.Name = "commisioningView";
+            this.commisioningView.Size = new System.Drawing.Size(860, 516);
             this.commisioningView.Visible = false;
             // 
             // scenesView
             // 
             this.scenesView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.scenesView.Location = new System.Drawing.Point(0, 0);
             this.scenesView.Name = "scenesView";
+            this.scenesView.Size = new System.Drawing.Size(860, 516);
             this.scenesView.Visible = false;
             // 
             // effectsView
             // 
             this.effectsView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.effectsView.Location = new System.Drawing.Point(0, 0);
             this.effectsView.Name = "effectsView";
+            this.effectsView.Size = new System.Drawing.Size(860, 516);
             this.effectsView.Visible = false;
             // 
             // MainDialog

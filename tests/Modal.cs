@@ -8,14 +8,15 @@ namespace Tests
 {
     /// <summary>
     /// Answers the modal boxes a call opens, as a user would: message boxes with the given
-    /// result, file dialogs with the given file name. Shown texts are kept in Seen.
+    /// result, file dialogs with the given file name, an input box with the given text. Shown
+    /// texts are kept in Seen.
     /// </summary>
     public sealed class Modal : IDisposable
     {
         private readonly Timer _timer = new Timer { Interval = 100 };
         public readonly List<string> Seen = new List<string>();
 
-        public Modal(DialogResult answer = DialogResult.Yes, string fileName = null)
+        public Modal(DialogResult answer = DialogResult.Yes, string fileName = null, string text = null)
         {
             _timer.Tick += (s, e) =>
             {
@@ -30,6 +31,11 @@ namespace Tests
                     {
                         Seen.Add(form.Text);
                         All(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+                        ((IButtonControl)form.AcceptButton).PerformClick();
+                    }
+                    else if (form.GetType() == typeof(Form) && form.AcceptButton != null && text != null)
+                    {
+                        All(form).OfType<TextBox>().First().Text = text;
                         ((IButtonControl)form.AcceptButton).PerformClick();
                     }
                 }

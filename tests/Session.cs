@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Windows.Forms;
 using BRATAZO.Dalie64PlugIn;
 using EIBA.Interop.EtecDOM;
@@ -69,6 +70,19 @@ namespace Tests
         public static IDeviceParameter Param(ETSECG ecg, string name)
         {
             return ecg.ETSParameter.GetDeviceParameter().First(p => p.Name == name);
+        }
+
+        /// <summary>
+        /// Calls a view's own (private) handler or job, as its buttons and menus do.
+        /// </summary>
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, args);
+        }
+
+        public static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
 
         /// <summary>
