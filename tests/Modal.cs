@@ -3,20 +3,21 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using BRATAZO.Dalie64PlugIn;
 
 namespace Tests
 {
     /// <summary>
     /// Answers the modal boxes a call opens, as a user would: message boxes with the given
-    /// result, file dialogs with the given file name, an input box with the given text. Shown
-    /// texts are kept in Seen.
+    /// result, file dialogs with the given file name, an input box with the given text, any other
+    /// dialog of the plug-in through other. Shown texts are kept in Seen.
     /// </summary>
     public sealed class Modal : IDisposable
     {
         private readonly Timer _timer = new Timer { Interval = 100 };
         public readonly List<string> Seen = new List<string>();
 
-        public Modal(DialogResult answer = DialogResult.Yes, string fileName = null, string text = null)
+        public Modal(DialogResult answer = DialogResult.Yes, string fileName = null, string text = null, Action<Form> other = null)
         {
             _timer.Tick += (s, e) =>
             {
@@ -37,6 +38,10 @@ namespace Tests
                     {
                         All(form).OfType<TextBox>().First().Text = text;
                         ((IButtonControl)form.AcceptButton).PerformClick();
+                    }
+                    else if (other != null && form.Modal && form.Visible && form.GetType().Namespace == "BRATAZO.Dalie64PlugIn" && !(form is MainDialog))
+                    {
+                        other(form);
                     }
                 }
             };

@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using BRATAZO.Dalie64PlugIn;
+using BRATAZO.Dalie64PlugIn.Commisioning;
+using BRATAZO.Dalie64PlugIn.Parameter;
+using EIBA.Interop.EtecDOM;
+using EtsStandIn;
+using MELVARIA.DaliControl;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The plug-in opened as the host opens it, and its main dialog.
+    /// </summary>
+    public class StartTests
+    {
+        private static readonly string Folder = Path.GetDirectoryName(typeof(MainDialog).Assembly.Location);
+
+        /// <summary>
+        /// Opens the plug-in for the device as the host does, runs act once the main dialog shows,
+        /// then closes it.
+        /// </summary>
+        private static void Open(Device device, Action<MainDialog> act)
+        {
+            Exception failure = null;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    MainDialog dialog = Application.OpenForms.OfType<MainDialog>().FirstOrDefault();
+                    if (dialog == null || !dialog.Visible) return;
+                    timer.Stop();
+                    try
+                    {
+                        act(dialog);
+                    }
+                    catch (Exception exception)
+                    {
+                        failure = exception;
+                    }
+                    dialog.Close();
+                };
+                timer.Start();
+                IDeviceParameterDialogCorrected plugIn = new DeviceParameterDialog();
+                plugIn.SetObjects(1, new object[] { device });
+                plugIn.ShowModal(IntPtr.Zero);
+            }
+            if (failure != null) throw new TargetInvocationException(failure);
+        }
+
+        private static ToolStripMenuItem Menu(MainDialog dialog, string name)
+        {
+            return Session.Field<ToolStripMenuItem>(dialog, name);
+        }
+
+        private static string[] Names(ToolStripMenuItem menu)
+        {
+            return menu.DropDownItems.OfType<ToolStripMenuItem>().Select(i => i.Name).ToArray();
+        }
+
+        [Fact]
+        public void OpeningRestoresTheLastSessionAndSavesOnCloseWhileTracing()
+        {
+            Device device = HostExample.Program.CreateDevice();
+            string traceFile = Path.Combine(Folder, "Bratazo.Dalie64Plugin.trc");
+            File.Delete(traceFile);
+            Open(device, dialog =>
+            {
+                Dalie64Controller.Instance.Groups[1].DevDescription = "Office";
+                for (int i = 0; i < 100 && !(File.Exists(traceFile) && File.ReadAllText(traceFile).Contains("[DALI]")); i++)
+                {
+                    Thread.Sleep(50);
+                }
+                Assert.Contains("[Dalie64Controller.Initialize]", File.ReadAllText(traceFile));
+            });
+            Assert.True(device.ExtData.ContainsKey("AName"));
+
+            Open(device, dialog => Assert.Equal("Office", Dalie64Controller.Instance.Groups[1].DevDescription));
+        }
+
+        [Fact]
+        public void TheDeviceAddressReachesTheParametersAndPicksIpOrTheBus()
+        {
+            Device device = HostExample.Program.CreateDevice();
+            using (var gateway = new Gateway(null))
+            {
+                gateway.Start(0);
+                gateway.Write(202, 1, 1, new byte[] { 0x00, 2 });
+                device.Parameters.First(p => p.Name == "CURRENT_IP").Value = "127.0.0.1";
+                device.Parameters.First(p => p.Name == "CURRENT_PORT").Value = gateway.Port;
+                Open(device, dialog =>
+                {
+                    var address = Session.Field<ToolStripDeviceAddress>(dialog, "toolStripDeviceAddress");
+                    Assert.Equal(IPAddress.Loopback, address.IPAddress);
+                    Assert.Equal(gateway.Port, address.Port);
+
+                    address.Port = 4242;
+                    Assert.Equal(4242m, device.Parameters.First(p => p.Name == "CURRENT_PORT").Value);
+                    address.Port = (ushort)gateway.Port;
+                    address.IPEnabled = true;
+                    ((ParameterView)dialog.ContentView).Synchronize();
+                    Assert.Equal(2, Session.Param(Dalie64Controller.Instance.ECGs[0], "GroupAssign").Value);
+
+                    // The device has no bus access here.
+                    address.IPEnabled = false;
+                    using (var modal = new Modal())
+                    {
+                        ((ParameterView)dialog.ContentView).Synchronize();
+                        Assert.Equal(new[] { "Sync Error: check phy. address" }, modal.Seen);
+                    }
+                });
+            }
+        }
+
+        [Fact]
+        public void TheViewsSwitchWithTheirMenus()
+        {
+            Open(HostExample.Program.CreateDevice(), dialog =>
+            {
+                Assert.IsType<ParameterView>(dialog.ContentView);
+                Assert.Equal(new[] { "importToolStripMenuItem", "exportToolStripMenuItem", "backupToolStripMenuItem", "restoreToolStripMenuItem", "exitToolStripMenuItem" },
+                             Names(Menu(dialog, "fileToolStripMenuItem")));
+                Assert.Equal(new[] { "readDescriptionToolStripMenuItem", "optionsToolStripMenuItem" }, Names(Menu(dialog, "toolsToolStripMenuItem")));
+
+                Menu(dialog, "commisioningViewToolStripMenuItem").PerformClick();
+
+                Assert.IsType<CommisioningView>(dialog.ContentView);
+                Assert.False(Session.Field<ParameterView>(dialog, "parameterView").Visible);
+                Assert.Equal(new[] { "importToolStripMenuItem", "exportToolStripMenuItem", "exitToolStripMenuItem" }, Names(Menu(dialog, "fileToolStripMenuItem")));
+                Assert.Contains("postCommsioningToolStripMenuItem", Names(Menu(dialog, "toolsToolStripMenuItem")));
+
+                Menu(dialog, "effectsViewToolStripMenuItem").PerformClick();
+                Assert.Equal(new[] { "exitToolStripMenuItem" }, Names(Menu(dialog, "fileToolStripMenuItem")));
+            });
+        }
+
+        [Fact]
+        public void OptionsAreWrittenAndReadAtTheNextStart()
+        {
+            string configFile = Path.Combine(Folder, "BRATAZO.Dalie64PlugIn.config.xml");
+            try
+            {
+                Open(HostExample.Program.CreateDevice(), dialog =>
+                {
+                    using (new Modal(other: options =>
+                    {
+                        Session.Field<CheckBox>(options, "checkBoxhideECG").Checked = true;
+                        Session.Field<Button>(options, "buttonOK").PerformClick();
+                    }))
+                    {
+                        Menu(dialog, "optionsToolStripMenuItem").PerformClick();
+                    }
+                });
+                Assert.Contains("<hideECG value=\"True\" />", File.ReadAllText(configFile));
+
+                Configuration.Instance.HideECG = false;
+                Open(HostExample.Program.CreateDevice(), dialog => Assert.True(Configuration.Instance.HideECG));
+            }
+            finally
+            {
+                Configuration.Instance.HideECG = false;
+                File.Delete(configFile);
+            }
+        }
+
+        [Fact]
+        public void AboutShowsTheAssemblysTitleVersionCompanyAndCopyright()
+        {
+            string[] texts = null;
+            Open(HostExample.Program.CreateDevice(), dialog =>
+            {
+                using (new Modal(other: about =>
+                {
+                    texts = new[] { "labelName", "labelVersion", "labelCompany", "labelCopyRight" }.Select(n => Session.Field<Label>(about, n).Text).ToArray();
+                    about.Close();
+                }))
+                {
+                    Menu(dialog, "aboutToolStripMenuItem").PerformClick();
+                }
+            });
+            Assert.Equal(new[] { "DALI Control e64 PlugIn", "Version: 1.0.0.0", "BRATAZO", "Copyright: Copyright © BRATAZO" }, texts);
+        }
+    }
+}
