@@ -263,5 +263,29 @@ namespace Tests
                 Assert.Equal("Lamp A", ((ETSECG)grid.Rows[1].DataBoundItem).Description);
             }
         }
+
+        [Fact]
+        public void TheImportAndExportMenuEntriesWriteAndReadTheControllerXml()
+        {
+            using (var session = new Session())
+            {
+                var view = session.Show(new CommisioningView());
+                ToolStripItem[] file = view.ToolStripMenuItems[ContentView.MENUKEY_FILE];
+                string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "controller.xml");
+                session.Controller.Groups[6].DevDescription = "Garage";
+
+                using (new Modal(fileName: path))
+                {
+                    file.First(i => i.Name == "exportToolStripMenuItem").PerformClick();
+                }
+                session.Controller.Groups[6].DevDescription = "";
+                using (new Modal(fileName: path))
+                {
+                    file.First(i => i.Name == "importToolStripMenuItem").PerformClick();
+                }
+
+                Assert.Equal("Garage", session.Controller.Groups[6].DevDescription);
+            }
+        }
     }
 }
