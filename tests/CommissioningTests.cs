@@ -272,6 +272,7 @@ namespace Tests
                 var view = session.Show(new CommisioningView());
                 ToolStripItem[] file = view.ToolStripMenuItems[ContentView.MENUKEY_FILE];
                 string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "controller.xml");
+                System.IO.File.Delete(path);
                 session.Controller.Groups[6].DevDescription = "Garage";
 
                 using (new Modal(fileName: path))

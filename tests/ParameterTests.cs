@@ -74,6 +74,7 @@ namespace Tests
                 var import = (ToolStripMenuItem)file.First(i => i.Name == "importToolStripMenuItem");
                 var export = (ToolStripMenuItem)file.First(i => i.Name == "exportToolStripMenuItem");
                 string path = Path.Combine(Path.GetTempPath(), "parameters-all.xml");
+                File.Delete(path);
                 ETSECG ecg = session.Controller.ECGs[2];
                 ecg.Description = "Porch";
 

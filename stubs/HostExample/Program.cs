@@ -60,6 +60,9 @@ namespace HostExample
             return (IDeviceParameterDialogCorrected)Activator.CreateInstance(type);
         }
 
+        /// <summary>
+        /// The device as the host hands it over (public: tests build the same one).
+        /// </summary>
         public static Device CreateDevice()
         {
             var device = new Device
