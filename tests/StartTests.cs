@@ -73,7 +73,7 @@ namespace Tests
             Open(device, dialog =>
             {
                 Dalie64Controller.Instance.Groups[1].DevDescription = "Office";
-                for (int i = 0; i < 100 && !(File.Exists(traceFile) && File.ReadAllText(traceFile).Contains("[DALI]")); i++)
+                for (int i = 0; i < 200 && !(File.Exists(traceFile) && File.ReadAllText(traceFile).Contains("[Dalie64Controller.Initialize]")); i++)
                 {
                     Thread.Sleep(50);
                 }
