@@ -40,7 +40,7 @@ namespace EtsStandIn
         private DateTime? _installationEnd;
 
         /// <summary>How long a new or post installation searches the bus.</summary>
-        public static TimeSpan InstallationTime = TimeSpan.FromSeconds(6);
+        public static TimeSpan InstallationTime = TimeSpan.FromSeconds(7.5);
 
         /// <summary>
         /// Creates fresh tables, then loads the state file if it exists (null = no file).
