@@ -122,10 +122,6 @@ namespace EtsStandIn
         /// </summary>
         public void Start(int port)
         {
-            if (_listener != null)
-            {
-                throw new InvalidOperationException("Gateway already started.");
-            }
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
@@ -293,7 +289,6 @@ namespace EtsStandIn
                     try
                     {
                         while (request.ToString().IndexOf("\n\n", StringComparison.Ordinal) < 0
-                            && request.ToString().IndexOf("\r\n\r\n", StringComparison.Ordinal) < 0
                             && request.Length < 65536 && (len = stream.Read(buffer, 0, buffer.Length)) > 0)
                         {
                             request.Append(Encoding.ASCII.GetString(buffer, 0, len));
