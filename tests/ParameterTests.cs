@@ -28,14 +28,20 @@ namespace Tests
                 TabControl tabs = Session.Field<TabControl>(view, "tabControlParameters");
                 ComboBox type = tabs.TabPages.Cast<TabPage>().SelectMany(p => Modal.All(p)).OfType<ComboBox>()
                                     .First(c => c.Tag == Session.Param(ecg, "ECG Type"));
+                // As a user picks it: the combobox holds the focus.
+                Assert.True(type.Focus());
                 type.SelectedItem = "Converter";
 
                 Assert.Equal(1, Session.Param(ecg, "ECG Type").Value);
                 Assert.Equal(1, ecg.Type);
                 Assert.Equal(1, ecg.ConverterType);
                 Assert.Contains(ecg, session.Controller.Groups[5].ECGs);
-                // The converter's own parameter is now shown.
-                Assert.Contains(tabs.TabPages.Cast<TabPage>().SelectMany(p => Modal.All(p)), c => c.Tag == Session.Param(ecg, "EMConvTyp"));
+                // The converter's own parameter is now shown, and its edit rebuilds the tree too.
+                ComboBox converterType = tabs.TabPages.Cast<TabPage>().SelectMany(p => Modal.All(p)).OfType<ComboBox>()
+                                             .First(c => c.Tag == Session.Param(ecg, "EMConvTyp"));
+                Assert.True(converterType.Focus());
+                converterType.SelectedItem = "Type 2";
+                Assert.Equal(2, ecg.ConverterType);
             }
         }
 

@@ -73,6 +73,7 @@ namespace Tests
             Open(device, dialog =>
             {
                 Dalie64Controller.Instance.Groups[1].DevDescription = "Office";
+                Dalie64Controller.Instance.Efx[0].Steps.Add(new EffectStep { Item = Dalie64Controller.Instance.Groups[2] });
                 for (int i = 0; i < 200 && !(File.Exists(traceFile) && File.ReadAllText(traceFile).Contains("[Dalie64Controller.Initialize]")); i++)
                 {
                     Thread.Sleep(50);
@@ -81,7 +82,15 @@ namespace Tests
             });
             Assert.True(device.ExtData.ContainsKey("AName"));
 
-            Open(device, dialog => Assert.Equal("Office", Dalie64Controller.Instance.Groups[1].DevDescription));
+            Open(device, dialog =>
+            {
+                Assert.Equal("Office", Dalie64Controller.Instance.Groups[1].DevDescription);
+                Menu(dialog, "effectsViewToolStripMenuItem").PerformClick();
+                Menu(dialog, "scenesViewToolStripMenuItem").PerformClick();
+                Menu(dialog, "effectsViewToolStripMenuItem").PerformClick();
+                DataGridView grid = Session.Field<DataGridView>(dialog.ContentView, "dataGridView");
+                Assert.Same(Dalie64Controller.Instance.Groups[2], ((EffectStep)grid.Rows.Cast<DataGridViewRow>().Single().DataBoundItem).Item);
+            });
         }
 
         [Fact]

@@ -182,11 +182,11 @@ namespace BRATAZO.Dalie64PlugIn.Effects
         public EffectsView()
         {
             InitializeComponent();
-            // Selecting the first effect node raises AfterSelect, so the first effect is already
-            // bound before InitializeGridView replaces the columns.
+            // The columns are built before selecting the first effect node, whose AfterSelect
+            // binds that effect's steps to the grid.
+            InitializeGridView();
             InitializeEffectsTreeView();
             UpdateItemsTreeView();
-            InitializeGridView();
             dataGridView.CellClick += new DataGridViewCellEventHandler(DataGridView_CellClick);
             dataGridView.CellFormatting += new DataGridViewCellFormattingEventHandler(DataGridView_CellFormatting);
             dataGridView.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(DataGridView_DataBindingComplete);
@@ -404,6 +404,9 @@ namespace BRATAZO.Dalie64PlugIn.Effects
             // Only the three columns below are shown. Their DataPropertyName values must match
             // EffectStep property names.
             dataGridView.AutoGenerateColumns = false;
+            // Steps still bound from an earlier showing go first: under Mono, clearing the columns
+            // of a bound grid fails in OnCellLeave.
+            dataGridView.DataSource = null;
             dataGridView.Columns.Clear();
 
             // generate the columns
@@ -438,6 +441,7 @@ namespace BRATAZO.Dalie64PlugIn.Effects
             // With a handler attached, the grid no longer shows its own error dialog for values it
             // cannot convert.
             dataGridView.DataError += new DataGridViewDataErrorEventHandler(dataGridView_DataError);
+            dataGridView.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(dataGridView_EditingControlShowing);
         }
 
         private void UpdateGridView()
@@ -465,9 +469,9 @@ namespace BRATAZO.Dalie64PlugIn.Effects
 
         public override void ViewDidAppear()
         {
-            // Rebuilding the effects tree also reselects the first effect.
-            InitializeEffectsTreeView();
+            // Rebuilding the effects tree also reselects the first effect, which needs the columns.
             InitializeGridView();
+            InitializeEffectsTreeView();
             base.ViewDidAppear();
         }
 
@@ -751,6 +755,49 @@ namespace BRATAZO.Dalie64PlugIn.Effects
         {
             // Cancel stops the failing value from being committed, and no error dialog appears.
             e.Cancel = true;
+        }
+
+        void dataGridView_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            ComboBox callingComboBox = e.Control as ComboBox;
+            if (callingComboBox != null)
+            {
+                // Editing controls are reused between cells. Removing the handler first keeps it
+                // from being attached more than once.
+                callingComboBox.SelectedIndexChanged -= new EventHandler(ComboBox_SelectedIndexChanged);
+                callingComboBox.SelectedIndexChanged += new EventHandler(ComboBox_SelectedIndexChanged);
+            }
+        }
+
+        /// <summary>
+        /// Writes the chosen entry into the edited step and ends the edit: under Mono the grid
+        /// would parse the shown text ("80 %") as the bound number, fail and keep the cell in edit
+        /// mode, and it raises no CurrentCellDirtyStateChanged, so the view is marked dirty here.
+        /// </summary>
+        void ComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            ComboBox cbo = (ComboBox)sender;
+            if (cbo.SelectedValue != null && dataGridView.CurrentRow != null)
+            {
+                EffectStep eStep = (EffectStep)dataGridView.CurrentRow.DataBoundItem;
+                int value = Convert.ToInt32(cbo.SelectedValue);
+                // Column 2 is the time column, column 1 the value column. Only a changed entry
+                // counts; filling the editing control selects the step's own value.
+                bool isTime = (dataGridView.CurrentCell.ColumnIndex == 2);
+                if (value != (isTime ? eStep.TimeSpanValue : eStep.ItemValueValue))
+                {
+                    if (isTime)
+                    {
+                        eStep.TimeSpanValue = value;
+                    }
+                    else
+                    {
+                        eStep.ItemValueValue = value;
+                    }
+                    IsDirty = true;
+                    dataGridView.CancelEdit();
+                }
+            }
         }
 
         void dataGridView_CurrentCellDirtyStateChanged(object sender, EventArgs e)

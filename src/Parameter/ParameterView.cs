@@ -632,6 +632,11 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
 
             using (new WaitCursor())
             {
+                // The active control on a removed page would hand the focus to the TabControl while
+                // its pages are gone, and Mono then asks for a missing tab, so the tree takes it.
+                if (this.tabControlParameters.Contains(this.tabControlParameters.GetContainerControl().ActiveControl))
+                { this.treeViewGroups.Select(); }
+
                 // Tabs are always cleared first, so a null parameter leaves an empty tab control.
                 this.tabControlParameters.TabPages.Clear();
 
