@@ -770,9 +770,7 @@ namespace BRATAZO.Dalie64PlugIn.Effects
         }
 
         /// <summary>
-        /// Writes the chosen entry into the edited step and ends the edit: under Mono the grid
-        /// would parse the shown text ("80 %") as the bound number, fail and keep the cell in edit
-        /// mode, and it raises no CurrentCellDirtyStateChanged, so the view is marked dirty here.
+        /// Writes the chosen entry into the edited step, as ScenesView does for its items.
         /// </summary>
         void ComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -780,23 +778,19 @@ namespace BRATAZO.Dalie64PlugIn.Effects
             if (cbo.SelectedValue != null && dataGridView.CurrentRow != null)
             {
                 EffectStep eStep = (EffectStep)dataGridView.CurrentRow.DataBoundItem;
-                int value = Convert.ToInt32(cbo.SelectedValue);
-                // Column 2 is the time column, column 1 the value column. Only a changed entry
-                // counts; filling the editing control selects the step's own value.
-                bool isTime = (dataGridView.CurrentCell.ColumnIndex == 2);
-                if (value != (isTime ? eStep.TimeSpanValue : eStep.ItemValueValue))
+                // Column 2 is the time column, column 1 the value column.
+                if (dataGridView.CurrentCell.ColumnIndex == 2)
                 {
-                    if (isTime)
-                    {
-                        eStep.TimeSpanValue = value;
-                    }
-                    else
-                    {
-                        eStep.ItemValueValue = value;
-                    }
-                    IsDirty = true;
-                    dataGridView.CancelEdit();
+                    eStep.TimeSpanValue = Convert.ToInt32(cbo.SelectedValue);
                 }
+                else
+                {
+                    eStep.ItemValueValue = Convert.ToInt32(cbo.SelectedValue);
+                }
+                // Under Mono the grid cannot commit the shown text ("80 %") and raises no
+                // CurrentCellDirtyStateChanged: the edit ends here and the view is marked dirty.
+                IsDirty = true;
+                dataGridView.CancelEdit();
             }
         }
 

@@ -718,6 +718,10 @@ namespace BRATAZO.Dalie64PlugIn.Scenes
                         var selectedObjectValue = (KeyValuePair<String, int>)cbo.SelectedValue;
                         sceneItem.ItemValueValue = selectedObjectValue.Value;
                     }
+                    // Under Mono the grid cannot commit the shown text ("80 %") and raises no
+                    // CurrentCellDirtyStateChanged: the edit ends here and the view is marked dirty.
+                    this.IsDirty = true;
+                    this.dataGridView.CancelEdit();
                 }
             }
         }
