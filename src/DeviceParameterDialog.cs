@@ -30,6 +30,8 @@ namespace BRATAZO.Dalie64PlugIn
         {
             Configuration.Instance.Initialize();
             Bratazo.FileTraceListener.Start();
+            // The host's language (an LCID) as a two-letter name: 1031 gives "DE".
+            Bratazo.LocalizedText.LanguageId = new System.Globalization.CultureInfo((int)Ets3Helper.CurrentRunningEts3Language).TwoLetterISOLanguageName.ToUpper();
 
             ETSParameter.DeviceExtData = _device as IDeviceExtData;
             var communicationObjects = new List<IDeviceCommunicationObject>();

@@ -19,8 +19,8 @@ namespace BRATAZO.Dalie64PlugIn
         private List<ToolStripItem> _viewToolstripItems = new List<ToolStripItem>();
 
         /// <summary>
-        /// Set while the address item is filled from the controller, so its change events are not
-        /// written back.
+        /// Set while the address item is filled from the controller or a change typed into it is
+        /// passed to the controller, so neither is written back into the other.
         /// </summary>
         private bool _updatingAddress;
 
@@ -162,7 +162,7 @@ namespace BRATAZO.Dalie64PlugIn
 
         private void Dalie64Controller_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != "IP" && e.PropertyName != "Port" && e.PropertyName != "IPEnabled") return;
+            if (_updatingAddress || (e.PropertyName != "IP" && e.PropertyName != "Port" && e.PropertyName != "IPEnabled")) return;
             if (InvokeRequired)
             {
                 BeginInvoke(new InvokeDelegate(UpdateDeviceAddress));
@@ -173,17 +173,28 @@ namespace BRATAZO.Dalie64PlugIn
 
         private void ToolStripDeviceAddress_IPAdressChanged(object sender, EventArgs e)
         {
-            if (!_updatingAddress) Dalie64Controller.Instance.IP = toolStripDeviceAddress.IPAddress;
+            PassToController(() => Dalie64Controller.Instance.IP = toolStripDeviceAddress.IPAddress);
         }
 
         private void ToolStripDeviceAddress_PortChanged(object sender, EventArgs e)
         {
-            if (!_updatingAddress) Dalie64Controller.Instance.Port = toolStripDeviceAddress.Port;
+            PassToController(() => Dalie64Controller.Instance.Port = toolStripDeviceAddress.Port);
         }
 
         private void ToolStripDeviceAddress_IPEnabledChanged(object sender, EventArgs e)
         {
-            if (!_updatingAddress) Dalie64Controller.Instance.IPEnabled = toolStripDeviceAddress.IPEnabled;
+            PassToController(() => Dalie64Controller.Instance.IPEnabled = toolStripDeviceAddress.IPEnabled);
+        }
+
+        /// <summary>
+        /// Writing the address back while the user types would overwrite the octet being typed.
+        /// </summary>
+        private void PassToController(Action write)
+        {
+            if (_updatingAddress) return;
+            _updatingAddress = true;
+            write();
+            _updatingAddress = false;
         }
 
         #endregion

@@ -238,6 +238,12 @@ namespace Tests
                     Session.Call(view, "treeViewGroups_DoubleClick", null, EventArgs.Empty);
                 }
                 Assert.Equal("Stairs", session.Device.Parameters.First(p => p.Name == "GRP5").Value);
+                groups.SelectedNode = groups.Nodes[0].Nodes[1 + 4];
+                using (new Modal(DialogResult.Cancel, text: "Oops"))
+                {
+                    Session.Call(view, "treeViewGroups_DoubleClick", null, EventArgs.Empty);
+                }
+                Assert.Equal("Stairs", session.Device.Parameters.First(p => p.Name == "GRP5").Value);
             }
         }
 

@@ -9,8 +9,9 @@ namespace Tests
 {
     /// <summary>
     /// Answers the modal boxes a call opens, as a user would: message boxes with the given
-    /// result, file dialogs with the given file name, an input box with the given text, any other
-    /// dialog of the plug-in through other. Shown texts are kept in Seen.
+    /// result, file dialogs with the given file name, an input box with the given text (OK, or
+    /// CANCEL when that is the result), any other dialog of the plug-in through other. Shown texts
+    /// are kept in Seen.
     /// </summary>
     public sealed class Modal : IDisposable
     {
@@ -37,7 +38,7 @@ namespace Tests
                     else if (form.GetType() == typeof(Form) && form.AcceptButton != null && text != null)
                     {
                         All(form).OfType<TextBox>().First().Text = text;
-                        ((IButtonControl)form.AcceptButton).PerformClick();
+                        ((IButtonControl)(answer == DialogResult.Cancel ? form.CancelButton : form.AcceptButton)).PerformClick();
                     }
                     else if (other != null && form.Modal && form.Visible && form.GetType().Namespace == "BRATAZO.Dalie64PlugIn" && !(form is MainDialog))
                     {

@@ -9,6 +9,7 @@ using BRATAZO.Dalie64PlugIn;
 using BRATAZO.Dalie64PlugIn.Commisioning;
 using BRATAZO.Dalie64PlugIn.Parameter;
 using EIBA.Interop.EtecDOM;
+using EIBA.Interop.EtecFwk;
 using EtsStandIn;
 using MELVARIA.DaliControl;
 using Xunit;
@@ -33,8 +34,10 @@ namespace Tests
             {
                 timer.Tick += (s, e) =>
                 {
+                    // The timer also ticks inside the dialog's Load, where the parameter tree is
+                    // built with DoEvents; act waits until Load is done.
                     MainDialog dialog = Application.OpenForms.OfType<MainDialog>().FirstOrDefault();
-                    if (dialog == null || !dialog.Visible) return;
+                    if (dialog == null || !dialog.Visible || Environment.StackTrace.Contains("MainDialog_Load")) return;
                     timer.Stop();
                     try
                     {
@@ -47,6 +50,10 @@ namespace Tests
                     dialog.Close();
                 };
                 timer.Start();
+                // The host's language (German) and group-address style; Ets3Helper reads them
+                // once per process, and HostTests sets the same.
+                LocaliseClass.DefaultLCID = 0x0407;
+                FormatterParserClass.TwoLevelGroupAddresses = true;
                 IDeviceParameterDialogCorrected plugIn = new DeviceParameterDialog();
                 plugIn.SetObjects(1, new object[] { device });
                 plugIn.ShowModal(IntPtr.Zero);
@@ -111,6 +118,18 @@ namespace Tests
 
                     address.Port = 4242;
                     Assert.Equal(4242m, device.Parameters.First(p => p.Name == "CURRENT_PORT").Value);
+                    // An octet retyped as a user types it is not rewritten meanwhile; a change from
+                    // elsewhere still reaches the box.
+                    TextBox octet = Session.Field<TextBox>(Modal.All(address.Control).OfType<IPEndpointControl>().Single(), "textBoxByte4");
+                    Assert.True(octet.Focus());
+                    octet.SelectAll();
+                    foreach (string typed in new[] { "", "4", "2" })
+                    {
+                        octet.SelectedText = typed;
+                    }
+                    Assert.Equal(IPAddress.Parse("127.0.0.42"), Dalie64Controller.Instance.IP);
+                    Dalie64Controller.Instance.IP = IPAddress.Loopback;
+                    Assert.Equal("1", octet.Text);
                     address.Port = (ushort)gateway.Port;
                     address.IPEnabled = true;
                     ((ParameterView)dialog.ContentView).Synchronize();
@@ -169,7 +188,15 @@ namespace Tests
                 Assert.Contains("<hideECG value=\"True\" />", File.ReadAllText(configFile));
 
                 Configuration.Instance.HideECG = false;
-                Open(HostExample.Program.CreateDevice(), dialog => Assert.True(Configuration.Instance.HideECG));
+                Device device = HostExample.Program.CreateDevice();
+                // ECG 1 is in Group 1; ECGs 2 to 4 have neither a group nor a description.
+                device.Parameters.First(p => p.Name == "GroupAssign").Value = 0;
+                Open(device, dialog =>
+                {
+                    Assert.True(Configuration.Instance.HideECG);
+                    TreeView tree = Session.Field<TreeView>(dialog.ContentView, "treeViewGroups");
+                    Assert.Equal(new[] { "ECG 1" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Where(n => n.ContextMenuStrip != null && n.ContextMenuStrip.Tag is ETSECG).Select(n => n.Text));
+                });
             }
             finally
             {
@@ -193,7 +220,17 @@ namespace Tests
                     Menu(dialog, "aboutToolStripMenuItem").PerformClick();
                 }
             });
-            Assert.Equal(new[] { "DALI Control e64 PlugIn", "Version: 1.0.0.0", "BRATAZO", "Copyright: Copyright © BRATAZO" }, texts);
+            Assert.Equal(new[] { "DALI Control e64 PlugIn", "Version: 1.0.0.0", "BRATAZO", "Copyright: © BRATAZO" }, texts);
+        }
+
+        [Fact]
+        public void TheDialogTakesTheHostsLanguage()
+        {
+            Directory.CreateDirectory(Path.Combine(Folder, "Lng"));
+            File.WriteAllText(Path.Combine(Folder, "Lng", "LocalizedText_DE.xml"),
+                "<texts lang=\"de\"><text id=\"MENU_VIEW\">&amp;Ansicht</text></texts>");
+
+            Open(HostExample.Program.CreateDevice(), dialog => Assert.Equal("&Ansicht", Menu(dialog, "viewToolStripMenuItem").Text));
         }
     }
 }

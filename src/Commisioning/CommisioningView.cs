@@ -1862,10 +1862,11 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
 
             string newText = item.Description;
 
-            InputBox.Show(windowText, labelText, ref newText);
+            if (InputBox.Show(windowText, labelText, ref newText) != DialogResult.OK)
+            {
+                return;
+            }
 
-            // The value is written back even when the dialog is cancelled; whether newText is then
-            // unchanged depends on InputBox.
             item.Description = newText;
             UpdateTreeView();
         }

@@ -730,11 +730,11 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
 
                     ecgTreeNode.ContextMenuStrip = contextMenuStrip;
 
-                    // With HideECG set, only ECGs that have a description or a GroupIndex above 0
-                    // are added. A remembered ECG that is hidden cannot be reselected.
+                    // With HideECG set, only ECGs that have a description or a group (GroupIndex 0
+                    // is Group 1) are added. A remembered ECG that is hidden cannot be reselected.
                     if (Configuration.Instance.HideECG)
                     {
-                        if (!string.IsNullOrEmpty(ecg.Description) || ecg.GroupIndex > 0)
+                        if (!string.IsNullOrEmpty(ecg.Description) || ecg.GroupIndex >= 0)
                         {
                             rootNode.Nodes.Add(ecgTreeNode);
 
