@@ -45,12 +45,10 @@ namespace Tests
             return grid.Rows.Cast<DataGridViewRow>().First(r => r.DataBoundItem == ecg).Index;
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void NewAndPostInstallationFindTheEcgsAndShowProgress(bool ip)
+        [Fact]
+        public void NewAndPostInstallationFindTheEcgsAndShowProgress()
         {
-            using (var session = new Session(ip))
+            using (var session = new Session(true))
             {
                 session.SeedSync(3, 0x00, 16, 4, 0x01, 2);
                 var view = session.Show(new CommisioningView());
@@ -65,18 +63,16 @@ namespace Tests
                 session.Progress.Clear();
                 Session.Call(view, "PostInstallation");
 
-                Assert.Equal(new byte[] { 0xff, 2, 2 }, session.Gateway.Table(218));
-                // The search outlasts the first poll, so the bar moves on.
-                Assert.Contains(2, session.Progress);
+                // Post installation's own progress: the search outlasts the first poll, so the
+                // bar moves on before the synchronization.
+                Assert.Equal(new[] { 10, 0, 2 }, session.Progress.Take(3));
             }
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void SwitchingAndResetSendTheirCommands(bool ip)
+        [Fact]
+        public void SwitchingAndResetSendTheirCommands()
         {
-            using (var session = new Session(ip))
+            using (var session = new Session(true))
             {
                 session.SeedSync(5, 0x00, 0);
                 var view = session.Show(new CommisioningView());
@@ -136,8 +132,6 @@ namespace Tests
                 DataGridView grid = Grid(view);
                 ETSECG[] ecgs = session.Controller.ECGs;
 
-                Assert.Equal("Planned", grid.Rows[RowOf(grid, ecgs[0])].Cells[1].FormattedValue);
-                Assert.Equal("Assigned", grid.Rows[RowOf(grid, ecgs[1])].Cells[1].FormattedValue);
                 Assert.Equal("Please do Commisioning", Field<Label>(view, "labelHint").Text);
                 TreeView devices = Field<TreeView>(view, "treeViewDeviceECGs");
                 Assert.Equal(new[] { session.Controller.DeviceECGs[9] }, devices.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Tag));

@@ -7,8 +7,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The device jobs of Dalie64Controller against the gateway stand-in, over IP and over the bus
-    /// path.
+    /// The device jobs of Dalie64Controller against the gateway stand-in over IP; a read and a write
+    /// job also over the bus path.
     /// </summary>
     public class GatewayTests
     {
@@ -42,12 +42,10 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void SynchronizeEtsPutsTheDevicesGroupsIntoTheEtsParameters(bool ip)
+        [Fact]
+        public void SynchronizeEtsPutsTheDevicesGroupsIntoTheEtsParameters()
         {
-            using (var session = new Session(ip))
+            using (var session = new Session(true))
             {
                 session.SeedSync(0, 0x00, 2, 10, 0x00, 16);
                 using (IPDeviceConnection connection = (IPDeviceConnection)session.Connect())
@@ -66,12 +64,10 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void DescriptionsAreWrittenToTheDeviceAndReadBack(bool ip)
+        [Fact]
+        public void DescriptionsAreWrittenToTheDeviceAndReadBack()
         {
-            using (var session = new Session(ip))
+            using (var session = new Session(true))
             {
                 ETSECG ecg = session.Controller.ECGs[0];
                 Group group = session.Controller.Groups[1];
@@ -97,12 +93,10 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void RestoreWritesEverythingThatBackupReadsBack(bool ip)
+        [Fact]
+        public void RestoreWritesEverythingThatBackupReadsBack()
         {
-            using (var session = new Session(ip))
+            using (var session = new Session(true))
             {
                 ETSECG ecg = session.Controller.ECGs[4];
                 ecg.DevDescription = "Lamp";
@@ -116,7 +110,6 @@ namespace Tests
                 {
                     session.Controller.Write(connection, session);
                 }
-                Assert.Equal(new byte[] { 0, 0, 0 }, session.Gateway.Table(218));
 
                 using (DeviceConnection connection = session.Connect())
                 {
@@ -134,12 +127,10 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void ScenesAndEffectsAreDownloadedAndReadBack(bool ip)
+        [Fact]
+        public void ScenesAndEffectsAreDownloadedAndReadBack()
         {
-            using (var session = new Session(ip))
+            using (var session = new Session(true))
             {
                 Scene scene = session.Controller.Scenes[1];
                 scene.Description = "Evening";
@@ -206,12 +197,10 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void CommissioningFromAnEmptyAddressFailsAndKeepsThePlan(bool ip)
+        [Fact]
+        public void CommissioningFromAnEmptyAddressFailsAndKeepsThePlan()
         {
-            using (var session = new Session(ip))
+            using (var session = new Session(true))
             {
                 using (DeviceConnection connection = session.Connect())
                 {

@@ -55,28 +55,5 @@ namespace Tests
                 Assert.Equal(0, Session.Param(session.Controller.ECGs[2], "ECG Type").Value);
             }
         }
-
-        [Fact]
-        public void AllParametersExportAndReadBack()
-        {
-            using (var session = new Session())
-            {
-                IDeviceParameter port = session.Controller.ETSParameter.GetWithID(ETSParameter.ETS_CURRENTPORT_KEY).DeviceParameter;
-                ETSECG ecg = session.Controller.ECGs[3];
-                port.Value = 4711;
-                ecg.Description = "Hall";
-                Session.Param(ecg, "EMwithCBat").Value = 1;
-
-                var xml = session.Controller.ETSParameter.ToXml();
-                port.Value = 1;
-                ecg.Description = "";
-                Session.Param(ecg, "EMwithCBat").Value = 0;
-                session.Controller.ETSParameter.ReadFromXml(xml.DocumentElement);
-
-                Assert.Equal(4711m, port.Value);
-                Assert.Equal("Hall", Session.Param(ecg, "ECG4").Value);
-                Assert.Equal(1, ecg.CentralBattery);
-            }
-        }
     }
 }

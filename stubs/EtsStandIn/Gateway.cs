@@ -27,8 +27,7 @@ namespace EtsStandIn
             { 205, new[] { 4, 64 } }, { 207, new[] { 10, 16 } }, { 211, new[] { 10, 16 } },
             { 212, new[] { 10, 16 } }, { 213, new[] { 1, 16 } }, { 214, new[] { 8, 32 } },
             { 215, new[] { 8, 128 } }, { 216, new[] { 4, 500 } }, { 217, new[] { 1, 16 } },
-            { 218, new[] { 3, 1 } }, { 221, new[] { 10, 64 } }, { 224, new[] { 2, 64 } },
-            { 225, new[] { 10, 300 } }, { 226, new[] { 10, 16 } }, { 227, new[] { 8, 1 } },
+            { 218, new[] { 3, 1 } }, { 224, new[] { 2, 64 } },
         };
 
         private readonly SortedDictionary<byte, byte[]> _tables = new SortedDictionary<byte, byte[]>();
@@ -40,7 +39,7 @@ namespace EtsStandIn
         private DateTime? _installationEnd;
 
         /// <summary>How long a new or post installation searches the bus.</summary>
-        public static TimeSpan InstallationTime = TimeSpan.FromSeconds(7.5);
+        private static readonly TimeSpan InstallationTime = TimeSpan.FromSeconds(7.5);
 
         /// <summary>
         /// Creates fresh tables, then loads the state file if it exists (null = no file).
