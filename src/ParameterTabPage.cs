@@ -111,10 +111,10 @@ namespace BRATAZO.Dalie64PlugIn
                 // covers the rebuild after a declined warning.
                 this.Controls.Clear();
 
-                // Rows are 13 + 12 = 25 px apart. The widget starts at x = 10 + 320 + 12 = 342, 3
+                // Rows are 14 + 12 = 26 px apart. The widget starts at x = 10 + 320 + 12 = 342, 3
                 // px above its label. For example, the first row has its label at y = 10 and its
-                // widget at y = 7; the second has its label at y = 35.
-                Size labelSize = new Size(320, 13);
+                // widget at y = 7; the second has its label at y = 36.
+                Size labelSize = new Size(320, 14);
                 Size widgetSize = new Size(220, 20);
                 int distance = 12;
                 Point location = new Point(10, 10);
