@@ -182,6 +182,13 @@ namespace BRATAZO.Dalie64PlugIn
 				_index = iValue;
 			}
 
+			// name
+			att = element.Attributes["name"];
+			if (att != null && !string.IsNullOrEmpty(att.Value))
+			{
+				Name = att.Value;
+			}
+
 			// description
 			att = element.Attributes["description"];
 			// An empty description is skipped, but an empty devdescription is applied. Both go

@@ -229,7 +229,7 @@ namespace BRATAZO.Dalie64PlugIn
 			set 
 			{ 
 				_ip = value;
-				ETSParameter p = this.ETSParameter.GetWithID(BRATAZO.Dalie64PlugIn.ETSParameter.ETS_CURRENTIP_KEY);
+				ETSParameter p = this.ETSParameter == null ? null : this.ETSParameter.GetWithID(BRATAZO.Dalie64PlugIn.ETSParameter.ETS_CURRENTIP_KEY);
 				if (p != null && p.DeviceParameter != null)
 				{
 					// A null address is stored as an empty string.
@@ -259,7 +259,7 @@ namespace BRATAZO.Dalie64PlugIn
 			set 
 			{ 
 				_port = value;
-				ETSParameter p = this.ETSParameter.GetWithID(BRATAZO.Dalie64PlugIn.ETSParameter.ETS_CURRENTPORT_KEY);
+				ETSParameter p = this.ETSParameter == null ? null : this.ETSParameter.GetWithID(BRATAZO.Dalie64PlugIn.ETSParameter.ETS_CURRENTPORT_KEY);
 				if (p != null && p.DeviceParameter != null)
 				{
 					p.DeviceParameter.Value = (ushort)value;
@@ -1821,7 +1821,7 @@ namespace BRATAZO.Dalie64PlugIn
 
 		public void ClearDummies()
 		{
-			foreach (DeviceECG e in this._deviceECGs)
+			foreach (DeviceECG e in this.DeviceECGs)
 			{
 				if (e.Type == 255)
 				{

@@ -202,7 +202,7 @@ namespace BRATAZO.Dalie64PlugIn
 			}
 			set
 			{
-				Type = 1;
+				Type = value ? 1 : 0;
 			}
 		}
 

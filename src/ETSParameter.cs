@@ -420,10 +420,9 @@ namespace BRATAZO.Dalie64PlugIn
                         break;
                     case EtecBaseType.eBase_DOUBLE:
                     case EtecBaseType.eBase_REAL:
-                        // Decimal.ToString uses the current culture, so the decimal separator
-                        // depends on the machine; SetParameterValue parses with the current
-                        // culture as well.
-                        attrMore.Value = Convert.ToDecimal(DeviceParameter.Value).ToString();
+                        // Written and parsed (SetParameterValue) with the invariant culture, so
+                        // the decimal separator is the same on every machine.
+                        attrMore.Value = Convert.ToDecimal(DeviceParameter.Value).ToString(System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case EtecBaseType.eBase_STRING:
                         attrMore.Value = Convert.ToString(DeviceParameter.Value);
@@ -485,7 +484,8 @@ namespace BRATAZO.Dalie64PlugIn
                                 if ((name.Contains("bitFunction") && parameter.ID.Contains("bitFunction")) ||
                                     parameter.ID.EndsWith(name))
                                 {
-                                    if (!ImportedParameter.Contains(parameter.DeviceParameter))
+                                    if (!ImportedParameter.Contains(parameter.DeviceParameter) &&
+                                        parameter.DeviceParameter.Parameter.ParentParameter != null)
                                     {
                                         // nameChild is the part after the last hyphen of the
                                         // parent id; nameSelect starts one character after
@@ -494,9 +494,6 @@ namespace BRATAZO.Dalie64PlugIn
                                         nameChild = nameChild.Substring(nameChild.LastIndexOf("-") + 1);
                                         var nameSelect = TheParent.Attributes["id"].Value;
                                         nameSelect = nameSelect.Substring(nameSelect.LastIndexOf("Select") + 1);
-                                        // ParentParameter is dereferenced unguarded; a top-level
-                                        // parameter throws here, and the catch stops the import of
-                                        // this element and its children.
                                         _trace.WriteLine("Parent '" +
                                             parameter.DeviceParameter.Parameter.ParentParameter.StdText + "' ('" + nameChild + "')");
 
@@ -588,7 +585,7 @@ namespace BRATAZO.Dalie64PlugIn
                         break;
                     case EtecBaseType.eBase_DOUBLE:
                     case EtecBaseType.eBase_REAL:
-                        deviceParameter.Value = Convert.ToDecimal(value);
+                        deviceParameter.Value = Convert.ToDecimal(value, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case EtecBaseType.eBase_STRING:
                         deviceParameter.Value = value;
@@ -667,8 +664,8 @@ namespace BRATAZO.Dalie64PlugIn
         /// </summary>
         private static ETSParameter Create(List<IDeviceParameter> parameterList, ETSParameter etsParameter)
         {
-            // The recursion ends when every parameter is placed; if some parent never appears,
-            // each pass finds nothing and the recursion does not terminate.
+            // The recursion ends when every parameter is placed, or when a pass places none: a
+            // parameter whose parent never appears is left out.
             if (parameterList == null || parameterList.Count == 0) return null;
             _trace.Enter("Create");
             if (etsParameter == null)
@@ -707,14 +704,18 @@ namespace BRATAZO.Dalie64PlugIn
                     _all.Add(newParameter.ID, newParameter);
                 }
             }
-            Create(deviceParameters, etsParameter);
+            if (deviceParameters.Count < parameterList.Count)
+            {
+                Create(deviceParameters, etsParameter);
+            }
             _trace.Leave("Create");
             return etsParameter;
         }
 
         /// <summary>
-        /// Orders by DisplayOrder, then puts page parameters first on ties; the root, with no
-        /// device parameter, compares equal to everything.
+        /// Orders by DisplayOrder, then puts page parameters first on ties; two pages or two
+        /// non-pages with the same DisplayOrder, and the root, with no device parameter, compare
+        /// equal.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -728,11 +729,11 @@ namespace BRATAZO.Dalie64PlugIn
             {
                 return -1;
             }
-            if (DeviceParameter.Parameter.IsPageParameter)
+            if (DeviceParameter.Parameter.IsPageParameter && !test.DeviceParameter.Parameter.IsPageParameter)
             {
                 return -1;
             }
-            if (test.DeviceParameter.Parameter.IsPageParameter)
+            if (test.DeviceParameter.Parameter.IsPageParameter && !DeviceParameter.Parameter.IsPageParameter)
             {
                 return 1;
             }

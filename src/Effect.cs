@@ -153,10 +153,11 @@ namespace BRATAZO.Dalie64PlugIn
 
             // now load the steps from the xml
             Steps.Clear();
-            foreach (XmlElement childElement in element.ChildNodes)
+            foreach (XmlNode childNode in element.ChildNodes)
             {
-                // ignore anything not named as the type
-                if (childElement.Name != typeof(EffectStep).Name)
+                // ignore anything not named as the type, and comments or whitespace
+                XmlElement childElement = childNode as XmlElement;
+                if (childElement == null || childElement.Name != typeof(EffectStep).Name)
                 {
                     continue;
                 }

@@ -40,7 +40,7 @@ namespace BRATAZO.Dalie64PlugIn
             {
                 // Dropping the failed instance makes the next Connect build a new DeviceManagement
                 // instead of reusing it. The caller always receives the generic exception.
-                _deviceManagement.Dispose();
+                if (_deviceManagement != null) _deviceManagement.Dispose();
                 _deviceManagement = null;
                 IsConnected = false;
                 throw new Exception("Device Management: Connection failed.");

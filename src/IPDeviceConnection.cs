@@ -388,7 +388,7 @@ namespace BRATAZO.Dalie64PlugIn
                                 break;
                             if (TheRespond[i] == 0x0D) // Header!
                                 i++;
-                            if (TheRespond[i] == 0x0A)
+                            if (i < len && TheRespond[i] == 0x0A)
                             {
                                 i++;
                                 Header = true;
@@ -400,7 +400,7 @@ namespace BRATAZO.Dalie64PlugIn
                         for (int j = i; j < len; )
                         {
                             byte b1 = 0, b2 = 0;
-                            while (TheRespond[j] <= 32 && j < len) j++;
+                            while (j < len && TheRespond[j] <= 32) j++;
                             if (j >= len) break;
                             if (leftover)
                             {

@@ -43,7 +43,8 @@ namespace BRATAZO.Dalie64PlugIn
         }
 
         /// <summary>
-        /// This field is rebuilt by every byte box's TextChanged, not only by the IPAddress setter.
+        /// This field is rebuilt by every byte box's TextChanged, not only by the IPAddress setter;
+        /// setting null empties the boxes and keeps it null.
         /// </summary>
         private System.Net.IPAddress _ipAddress;
         public System.Net.IPAddress IPAddress
@@ -57,10 +58,14 @@ namespace BRATAZO.Dalie64PlugIn
                 _ipAddress = value;
                 if(_ipAddress == null)
                 {
+                    // Emptied boxes raise no IPAdressChanged and leave no 0.0.0.0 behind.
+                    _ignoreEvents = true;
                     textBoxByte1.Text = "";
                     textBoxByte2.Text = "";
                     textBoxByte3.Text = "";
                     textBoxByte4.Text = "";
+                    _ignoreEvents = false;
+                    _ipAddress = null;
                 }
                 else
                 {
@@ -153,12 +158,13 @@ namespace BRATAZO.Dalie64PlugIn
         #endregion
 
         /// <summary>
-        /// Key values 48–57 and the numpad digits pass. Other keys at or above Keys.Help are
-        /// suppressed, while lower codes such as Back, Tab, Delete and the arrows still work.
+        /// Key values 48–57 without Shift and the numpad digits pass. Other keys at or above
+        /// Keys.Help are suppressed, while lower codes such as Back, Tab, Delete and the arrows
+        /// still work.
         /// </summary>
         private void TextBox_KeyDown(object sender, KeyEventArgs e)
         {
-            if (!(48 <= e.KeyValue && e.KeyValue <= 57)
+            if (!(48 <= e.KeyValue && e.KeyValue <= 57 && !e.Shift)
                 && !(Keys.NumPad0 <= e.KeyCode && e.KeyCode <= Keys.NumPad9))  // not a number 
             {
                 if (e.KeyCode >= Keys.Help)

@@ -56,6 +56,7 @@ namespace BRATAZO.Dalie64PlugIn
 
             DialogResult dialogResult = form.ShowDialog();
             value = textBox.Text;
+            form.Dispose();
             return dialogResult;
         }
     }

@@ -168,6 +168,12 @@ namespace Tests
 
                 Assert.Null(ecg.Group);
                 Assert.Equal((int)GroupAssign.unused, Session.Param(ecg, "GroupAssign").Value);
+
+                // A left drag over the grid while no row is current starts nothing.
+                DataGridView grid = Grid(view);
+                grid.CurrentCell = null;
+                Session.Call(view, "DataGridView_MouseMove", grid, new MouseEventArgs(MouseButtons.Left, 0, 5, 5, 0));
+                Assert.Null(grid.CurrentRow);
             }
         }
 
@@ -285,6 +291,15 @@ namespace Tests
                     file.First(i => i.Name == "importToolStripMenuItem").PerformClick();
                 }
 
+                Assert.Equal("Garage", session.Controller.Groups[6].DevDescription);
+
+                // A damaged file is reported and leaves everything as it was.
+                System.IO.File.WriteAllText(path, "<Dalie64");
+                using (var modal = new Modal(fileName: path))
+                {
+                    file.First(i => i.Name == "importToolStripMenuItem").PerformClick();
+                    Assert.Contains(modal.Seen, s => s.StartsWith("Import: "));
+                }
                 Assert.Equal("Garage", session.Controller.Groups[6].DevDescription);
             }
         }

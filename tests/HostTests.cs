@@ -55,5 +55,25 @@ namespace Tests
                 Assert.Equal(0, Session.Param(session.Controller.ECGs[2], "ECG Type").Value);
             }
         }
+
+        [Fact]
+        public void TheParameterTreeSortsPagesOfOneOrderAndLeavesOutParametersWithoutTheirParent()
+        {
+            var device = new Device();
+            var text = new ParameterType(EtecBaseType.EDITBOX, 112, null, null);
+            var top = new UIParameter(1, "Top", "Top", text, 0);
+            device.Add(top, "");
+            for (int n = 0; n < 20; n++)
+            {
+                device.Add(new UIParameter(10 + n, "Page" + n, "Page", text, 0, true, top, ""), "");
+            }
+            device.Add(new UIParameter(3, "Orphan", "Orphan", text, 0, false, new UIParameter(2, "Absent", "Absent", text, 0), ""), "");
+
+            ETSParameter root = ETSParameter.Create(device.Parameters.Cast<IDeviceParameter>().ToList());
+
+            Assert.Equal(20, root.Children.Single().Children.Length);
+            // Top and its pages; the orphan is left out.
+            Assert.Equal(21, root.AllChildren.Length);
+        }
     }
 }

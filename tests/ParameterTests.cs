@@ -95,6 +95,15 @@ namespace Tests
                 }
 
                 Assert.Equal("Porch", Session.Param(ecg, "ECG3").Value);
+
+                // A damaged file is reported and leaves everything as it was.
+                File.WriteAllText(path, "<Dalie64");
+                using (var modal = new Modal(fileName: path))
+                {
+                    import.DropDownItems[0].PerformClick();
+                    Assert.Contains(modal.Seen, s => s.StartsWith("Import: "));
+                }
+                Assert.Equal("Porch", Session.Param(ecg, "ECG3").Value);
             }
         }
     }

@@ -59,6 +59,14 @@ namespace Tests
 
                 // Effect 1's first step: group 3 at 80 % for 20 s (sent in tens).
                 Assert.Equal(new byte[] { 0, 2, 204, 2 }, session.Gateway.Table(216).Take(4));
+
+                // A typed description alone is a change too: it is kept when the view is left.
+                TextBox description = Session.Field<TextBox>(view, "textBoxDescription");
+                Assert.True(description.Focus());
+                description.Text = "Chase";
+                Assert.True(Session.Field<Button>(view, "buttonDownload").Enabled);
+                view.ViewDidDisappear();
+                Assert.Contains("Chase", System.Text.Encoding.Unicode.GetString(ETSParameter.Data));
             }
         }
     }

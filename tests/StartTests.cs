@@ -128,6 +128,8 @@ namespace Tests
                         octet.SelectedText = typed;
                     }
                     Assert.Equal(IPAddress.Parse("127.0.0.42"), Dalie64Controller.Instance.IP);
+                    Dalie64Controller.Instance.IP = null;
+                    Assert.Null(address.IPAddress);
                     Dalie64Controller.Instance.IP = IPAddress.Loopback;
                     Assert.Equal("1", octet.Text);
                     address.Port = (ushort)gateway.Port;

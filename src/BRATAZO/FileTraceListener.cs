@@ -86,9 +86,8 @@ namespace Bratazo
         //-----------------------------------------------------------------------------------------------------
         public override void WriteLine(string message, string category)
         {
-            // The hh format is a 12-hour clock without AM/PM, so morning and afternoon entries
-            // look the same.
-            StringBuilder builder = new StringBuilder(DateTime.Now.ToString("yyyyMMdd-hh:mm:ss"));
+            // A 24-hour clock, so morning and afternoon entries stay apart.
+            StringBuilder builder = new StringBuilder(DateTime.Now.ToString("yyyyMMdd-HH:mm:ss"));
             builder.Append("  [");
             builder.Append(category);
             builder.Append("]  ");
@@ -142,10 +141,12 @@ namespace Bratazo
                         {
                             // The file is opened and closed per entry so it is not kept locked
                             // between writes; write failures drop the entry.
-                            TextWriter t = File.AppendText(_fileName);
-                            t.WriteLine(entry);
-                            t.Flush();
-                            t.Close();
+                            using (TextWriter t = File.AppendText(_fileName))
+                            {
+                                t.WriteLine(entry);
+                                t.Flush();
+                                t.Close();
+                            }
                         }
                         catch
                         {

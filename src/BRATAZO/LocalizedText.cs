@@ -24,6 +24,9 @@ namespace Bratazo
             set
             {
                 _langId = value;
+                // The texts of the language before are dropped; ids the new file lacks fall back
+                // to their defaults.
+                _texts.Clear();
                 // The path is built from the uppercased language id, for example "de" gives
                 // LocalizedText_DE.xml under the Lng folder.
                 string fileName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "." + System.IO.Path.DirectorySeparatorChar + "Lng" + System.IO.Path.DirectorySeparatorChar + "LocalizedText_" + _langId.ToUpper() + ".xml");
@@ -55,8 +58,7 @@ namespace Bratazo
                             string id = element.GetAttribute("id");
                             // A literal backslash-n in the file becomes a real line break.
                             string text = element.InnerText.Replace(@"\n", "\n");
-                            // Entries are only added, never replaced, so texts loaded earlier win
-                            // over a later language file.
+                            // An id given twice in the file keeps its first text.
                             if (!_texts.ContainsKey(id))
                             {
                                 _texts.Add(id, text);
@@ -97,33 +99,39 @@ namespace Bratazo
         public static void Serialize(string xmlFileName)
         {
             _trace.WriteLine("Serialize", "xmlFileName = '{0}'", xmlFileName);
-            // Overwrites the file; the writer is not closed if an exception occurs before Close.
+            // Overwrites the file; the writer is closed even when a write fails.
             XmlTextWriter w = new XmlTextWriter(xmlFileName, Encoding.UTF8);
-            w.Formatting = Formatting.Indented;
-            w.Indentation = 2;
-            w.IndentChar = ' ';
-            w.WriteStartDocument();
-            w.WriteStartElement("texts");
-            w.WriteAttributeString("lang", _langId);
-            w.WriteComment("available texts");
-            foreach (var key in _texts.Keys)
+            try
             {
-                w.WriteStartElement("text");
-                w.WriteAttributeString("id", key);
-                w.WriteString(_texts[key]);
+                w.Formatting = Formatting.Indented;
+                w.Indentation = 2;
+                w.IndentChar = ' ';
+                w.WriteStartDocument();
+                w.WriteStartElement("texts");
+                w.WriteAttributeString("lang", _langId);
+                w.WriteComment("available texts");
+                foreach (var key in _texts.Keys)
+                {
+                    w.WriteStartElement("text");
+                    w.WriteAttributeString("id", key);
+                    w.WriteString(_texts[key]);
+                    w.WriteEndElement();
+                }
+                w.WriteComment("missing texts");
+                foreach (var key in _missingTexts.Keys)
+                {
+                    w.WriteStartElement("text");
+                    w.WriteAttributeString("id", key);
+                    w.WriteString(_missingTexts[key]);
+                    w.WriteEndElement();
+                }
                 w.WriteEndElement();
+                w.WriteEndDocument();
             }
-            w.WriteComment("missing texts");
-            foreach (var key in _missingTexts.Keys)
+            finally
             {
-                w.WriteStartElement("text");
-                w.WriteAttributeString("id", key);
-                w.WriteString(_missingTexts[key]);
-                w.WriteEndElement();
+                w.Close();
             }
-            w.WriteEndElement();
-            w.WriteEndDocument();
-            w.Close();
         }
     }
 }

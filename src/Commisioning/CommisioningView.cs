@@ -1079,12 +1079,11 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
 
         private void DataGridView_MouseMove(object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left)
+            // A left drag over a grid with no current row drags nothing.
+            if (e.Button == MouseButtons.Left && this.dataGridView.CurrentRow != null)
             {
                 if (ModifierKeys == Keys.None)
                 {
-                    // CurrentRow is used without a null check, so a left drag over a grid with no
-                    // current row throws here.
                     Trace.WriteLine(this.dataGridView.CurrentRow.Index.ToString());
                     if (this.dataGridView.CurrentRow.Index < 0)
                     {
@@ -1496,7 +1495,18 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                         {
                             XmlDocument doc = new XmlDocument();
                             doc.XmlResolver = null;
-                            doc.Load(fileDialog.FileName);
+                            try
+                            {
+                                doc.Load(fileDialog.FileName);
+                            }
+                            catch (XmlException exc)
+                            {
+                                // A damaged or non-XML file is reported, and nothing is imported.
+                                Trace.WriteLine("ImportParameter", exc);
+                                ShowMessageBox(Bratazo.LocalizedText.Get("DIALOG_IMPORT_TITLE", "Import"), exc.Message);
+                                Trace.Leave("ImportParameter");
+                                return;
+                            }
                             Dalie64Controller.Instance.Initialize(doc.DocumentElement);
                         }
                     }

@@ -690,8 +690,13 @@ namespace BRATAZO.Dalie64PlugIn.Effects
 
         private void TextBoxDescription_TextChanged(object sender, EventArgs e)
         {
-            // The model is written on every keystroke, including when the setter loads the text.
+            // The model is written on every keystroke, including when the setter loads the text;
+            // only a typed change marks the view dirty.
             SelectedEffect.Description = ((TextBox)sender).Text;
+            if (!isLoading)
+            {
+                IsDirty = true;
+            }
 
             // update the text in the effects tree view
             foreach (TreeNode node in treeViewEffects.Nodes[0].Nodes)

@@ -267,7 +267,18 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                         // With no resolver, the XML file cannot pull in external DTDs or entities
                         // while it loads.
                         xmlDocument.XmlResolver = null;
-                        xmlDocument.Load(dialog.FileName);
+                        try
+                        {
+                            xmlDocument.Load(dialog.FileName);
+                        }
+                        catch (XmlException exc)
+                        {
+                            // A damaged or non-XML file is reported, and nothing is imported.
+                            Trace.WriteLine("ImportAll", exc);
+                            ShowMessageBox(Bratazo.LocalizedText.Get("DIALOG_IMPORT_TITLE", "Import"), exc.Message);
+                            Trace.Leave("ImportAll");
+                            return;
+                        }
 
                         this.SetProgressText(Bratazo.LocalizedText.Get("PROGRESS_IMPORT", "Importing Data..."));
 
@@ -399,7 +410,18 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                     {
                         XmlDocument xmlDocument = new XmlDocument();
                         xmlDocument.XmlResolver = null;
-                        xmlDocument.Load(dialog.FileName);
+                        try
+                        {
+                            xmlDocument.Load(dialog.FileName);
+                        }
+                        catch (XmlException exc)
+                        {
+                            // A damaged or non-XML file is reported, and nothing is imported.
+                            Trace.WriteLine("ImportParameter", exc);
+                            ShowMessageBox(Bratazo.LocalizedText.Get("DIALOG_IMPORT_TITLE", "Import"), exc.Message);
+                            Trace.Leave("ImportParameter");
+                            return;
+                        }
 
                         // Import goes into the given parameter subtree only. The null second
                         // argument is passed to ImportFromXml as it stands.
@@ -959,8 +981,10 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                         // gets focus.
                         if (control.TabIndex > this.SelectedTabIndex)
                         {
+                            // When the found control is the last one, the focus stays put.
                             Control nexControl = tabPage.GetNextControl(control, true);
-                            nexControl.Select();
+                            if (nexControl != null)
+                            { nexControl.Select(); }
                             break;
                         }
                     }

@@ -204,7 +204,7 @@ namespace Bratazo.Diagnostics
 
             if (hasMethod)
             {
-                if( sb.Length > 0 )
+                if( hasModule )
                 {
                     sb.Append(".");
                 }
