@@ -44,13 +44,13 @@ namespace Bratazo
                 // External entities and DTDs are not resolved while loading.
                 doc.XmlResolver = null;
                 doc.Load(fileName);
-                XmlElement elementArray = doc.DocumentElement;
-                if (elementArray != null)
+                XmlElement root = doc.DocumentElement;
+                if (root != null)
                 {
                     // The language id is taken from the file's lang attribute, overriding the
                     // value just set; an absent attribute gives an empty id.
-                    _langId = elementArray.GetAttribute("lang");
-                    foreach (XmlNode textNode in elementArray.ChildNodes)
+                    _langId = root.GetAttribute("lang");
+                    foreach (XmlNode textNode in root.ChildNodes)
                     {
                         if (textNode is XmlElement)
                         {
