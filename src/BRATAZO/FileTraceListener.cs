@@ -25,8 +25,7 @@ namespace Bratazo
             if (_instance != null) return;
 
             if (!Directory.Exists(_directory)) return;
-            string name = "Bratazo.Dalie64Plugin.trc";
-            _instance = new FileTraceListener(Path.Combine(_directory, name));
+            _instance = new FileTraceListener(Path.Combine(_directory, "Bratazo.Dalie64Plugin.trc"));
             System.Diagnostics.Trace.Listeners.Add(_instance);
         }
 
@@ -141,11 +140,11 @@ namespace Bratazo
                         {
                             // The file is opened and closed per entry so it is not kept locked
                             // between writes; write failures drop the entry.
-                            using (TextWriter t = File.AppendText(_fileName))
+                            using (TextWriter writer = File.AppendText(_fileName))
                             {
-                                t.WriteLine(entry);
-                                t.Flush();
-                                t.Close();
+                                writer.WriteLine(entry);
+                                writer.Flush();
+                                writer.Close();
                             }
                         }
                         catch
