@@ -113,8 +113,7 @@ namespace BRATAZO.Dalie64PlugIn
             // thread does not wait for the box to be closed.
             if (InvokeRequired)
             {
-                ShowMessageBoxDelegate del = ShowMessageBox;
-                this.BeginInvoke(del, caption, text);
+                this.BeginInvoke(new ShowMessageBoxDelegate(ShowMessageBox), caption, text);
                 return;
             }
 
