@@ -35,9 +35,9 @@ namespace BRATAZO.Dalie64PlugIn
 
             ETSParameter.DeviceExtData = _device as IDeviceExtData;
             var communicationObjects = new List<IDeviceCommunicationObject>();
-            foreach (IDeviceCommunicationObject dco in _device.DeviceCommunicationObjects)
+            foreach (IDeviceCommunicationObject communicationObject in _device.DeviceCommunicationObjects)
             {
-                communicationObjects.Add(dco);
+                communicationObjects.Add(communicationObject);
             }
             ETSParameter.DeviceCommunicationObjects = communicationObjects;
 
