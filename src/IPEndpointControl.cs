@@ -27,9 +27,9 @@ namespace BRATAZO.Dalie64PlugIn
             {
                 if (!string.IsNullOrEmpty(this.textBoxPort.Text))
                 {
-                    ushort temp;
-                    ushort.TryParse(textBoxPort.Text, out temp);
-                    return temp;
+                    ushort port;
+                    ushort.TryParse(textBoxPort.Text, out port);
+                    return port;
                 }
                 else
                 {
@@ -73,11 +73,11 @@ namespace BRATAZO.Dalie64PlugIn
                     // TextChanged still rebuilds _ipAddress one byte at a time.
                     _ignoreEvents = true;
                     // Only the first four bytes are shown, so the address is expected to be IPv4.
-                    byte[] abyte = _ipAddress.GetAddressBytes();
-                    this.textBoxByte1.Text = abyte[0].ToString();
-                    this.textBoxByte2.Text = abyte[1].ToString();
-                    this.textBoxByte3.Text = abyte[2].ToString();
-                    this.textBoxByte4.Text = abyte[3].ToString();
+                    byte[] addressBytes = _ipAddress.GetAddressBytes();
+                    this.textBoxByte1.Text = addressBytes[0].ToString();
+                    this.textBoxByte2.Text = addressBytes[1].ToString();
+                    this.textBoxByte3.Text = addressBytes[2].ToString();
+                    this.textBoxByte4.Text = addressBytes[3].ToString();
                     _ignoreEvents = false;
                 }
             }
@@ -93,13 +93,13 @@ namespace BRATAZO.Dalie64PlugIn
         /// </summary>
         private void TextBoxByte1_TextChanged(object sender, EventArgs e)
         {
-            byte tmp = 0;
-            byte.TryParse((sender as TextBox).Text, out tmp);
+            byte octet = 0;
+            byte.TryParse((sender as TextBox).Text, out octet);
 
-            byte[] abyte = _ipAddress == null ? new byte[4] : _ipAddress.GetAddressBytes();
-            abyte[0] = tmp;
+            byte[] addressBytes = _ipAddress == null ? new byte[4] : _ipAddress.GetAddressBytes();
+            addressBytes[0] = octet;
             // A new IPAddress replaces the old object on every keystroke.
-            _ipAddress = new IPAddress(abyte);
+            _ipAddress = new IPAddress(addressBytes);
 
             if(!_ignoreEvents && this.IPAdressChanged != null)
                 this.IPAdressChanged.Invoke(this, new EventArgs());
@@ -107,12 +107,12 @@ namespace BRATAZO.Dalie64PlugIn
 
         private void TextBoxByte2_TextChanged(object sender, EventArgs e)
         {
-            byte tmp = 0;
-            byte.TryParse((sender as TextBox).Text, out tmp);
+            byte octet = 0;
+            byte.TryParse((sender as TextBox).Text, out octet);
 
-            byte[] abyte = _ipAddress == null ? new byte[4] : _ipAddress.GetAddressBytes();
-            abyte[1] = tmp;
-            _ipAddress = new IPAddress(abyte);
+            byte[] addressBytes = _ipAddress == null ? new byte[4] : _ipAddress.GetAddressBytes();
+            addressBytes[1] = octet;
+            _ipAddress = new IPAddress(addressBytes);
 
             if (!_ignoreEvents && this.IPAdressChanged != null)
                 this.IPAdressChanged.Invoke(this, new EventArgs());
@@ -120,12 +120,12 @@ namespace BRATAZO.Dalie64PlugIn
 
         private void TextBoxByte3_TextChanged(object sender, EventArgs e)
         {
-            byte tmp = 0;
-            byte.TryParse((sender as TextBox).Text, out tmp);
+            byte octet = 0;
+            byte.TryParse((sender as TextBox).Text, out octet);
 
-            byte[] abyte = _ipAddress == null ? new byte[4] : _ipAddress.GetAddressBytes();
-            abyte[2] = tmp;
-            _ipAddress = new IPAddress(abyte);
+            byte[] addressBytes = _ipAddress == null ? new byte[4] : _ipAddress.GetAddressBytes();
+            addressBytes[2] = octet;
+            _ipAddress = new IPAddress(addressBytes);
 
             if (!_ignoreEvents && this.IPAdressChanged != null)
                 this.IPAdressChanged.Invoke(this, new EventArgs());
@@ -133,12 +133,12 @@ namespace BRATAZO.Dalie64PlugIn
 
         private void TextBoxByte4_TextChanged(object sender, EventArgs e)
         {
-            byte tmp = 0;
-            byte.TryParse((sender as TextBox).Text, out tmp);
+            byte octet = 0;
+            byte.TryParse((sender as TextBox).Text, out octet);
 
-            byte[] abyte = _ipAddress == null ? new byte[4] : _ipAddress.GetAddressBytes();
-            abyte[3] = tmp;
-            _ipAddress = new IPAddress(abyte);
+            byte[] addressBytes = _ipAddress == null ? new byte[4] : _ipAddress.GetAddressBytes();
+            addressBytes[3] = octet;
+            _ipAddress = new IPAddress(addressBytes);
 
             if (!_ignoreEvents && this.IPAdressChanged != null)
                 this.IPAdressChanged.Invoke(this, new EventArgs());
