@@ -9,12 +9,12 @@ namespace BRATAZO.Dalie64PlugIn
     /// </summary>
     public class WaitCursor : IDisposable
     {
-        private Cursor _tempCursor;
-        private Control _parentControl;
+        private Cursor _previousCursor;
+        private Control _control;
 
         public WaitCursor()
         {
-            _tempCursor = Cursor.Current;
+            _previousCursor = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
         }
 
@@ -26,13 +26,13 @@ namespace BRATAZO.Dalie64PlugIn
         {
             if (control != null)
             {
-                _parentControl = control;
-                _tempCursor = _parentControl.Cursor;
-                _parentControl.Cursor = Cursors.WaitCursor;
+                _control = control;
+                _previousCursor = _control.Cursor;
+                _control.Cursor = Cursors.WaitCursor;
             }
             else
             {
-                _tempCursor = Cursor.Current;
+                _previousCursor = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
             }
         }
@@ -44,10 +44,10 @@ namespace BRATAZO.Dalie64PlugIn
         {
             // Restores whichever target the constructor changed. A null control fell back to
             // Cursor.Current, so that is what gets restored here.
-            if (_parentControl != null)
-                _parentControl.Cursor = _tempCursor;
+            if (_control != null)
+                _control.Cursor = _previousCursor;
             else
-                Cursor.Current = _tempCursor;
+                Cursor.Current = _previousCursor;
         }
     }
 }
