@@ -359,7 +359,7 @@ namespace BRATAZO.Dalie64PlugIn
             // Byte offset of the first record; for record 65 of size 8 it is 512.
             int len = 0, index = (TheIndex - 1) * TheRecordSize;
             bool leftover = false, Header = false;
-            byte value = 0;
+            byte pendingDigit = 0;
             // Reading stops once this many bytes are decoded or the server closes the stream.
             int bcount = TheRecordSize * TheCount;
             try
@@ -405,7 +405,7 @@ namespace BRATAZO.Dalie64PlugIn
                             if (leftover)
                             {
                                 leftover = false;
-                                b1 = value;
+                                b1 = pendingDigit;
                             }
                             else
                             {
@@ -416,7 +416,7 @@ namespace BRATAZO.Dalie64PlugIn
                                 {
                                     // A lone digit at the end of a read is kept and paired with
                                     // the first digit of the next read.
-                                    leftover = true; value = b1;
+                                    leftover = true; pendingDigit = b1;
                                     continue;
                                 }
                             }
