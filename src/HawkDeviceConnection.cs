@@ -119,9 +119,8 @@ namespace BRATAZO.Dalie64PlugIn
                 }
             }
 
-            byte[] result = _deviceManagement.ReadProperty(ObjIndex,
+            return _deviceManagement.ReadProperty(ObjIndex,
                 (byte)type, DataType(type), 1, count);
-            return result;
         }
 
         public override bool WriteProperty(PropertyType type, byte[] bytes, UInt16 count)
