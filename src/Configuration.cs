@@ -101,9 +101,9 @@ namespace BRATAZO.Dalie64PlugIn
 								// 630" or "876; 630", so several split characters are accepted. A
 								// value with no separator or a non-number throws out of
 								// Initialize.
-								string[] sz = text.Split(new char[] { ',', ';', ':', 'x' });
-								_windowSize.Width = Convert.ToInt32(sz[0]);
-								_windowSize.Height = Convert.ToInt32(sz[1]);
+								string[] parts = text.Split(new char[] { ',', ';', ':', 'x' });
+								_windowSize.Width = Convert.ToInt32(parts[0]);
+								_windowSize.Height = Convert.ToInt32(parts[1]);
 							}
 							break;
 					}
