@@ -401,8 +401,7 @@ namespace BRATAZO.Dalie64PlugIn
 		{
 			get
 			{
-				int x = Type & 15;
-				return x.ToString() + "." + ConverterType.ToString();
+				return (Type & 15).ToString() + "." + ConverterType.ToString();
 			}
 		}
 
