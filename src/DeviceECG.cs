@@ -77,7 +77,7 @@ namespace BRATAZO.Dalie64PlugIn
             set
             {
                 // A group index of 16 stands for unassigned and is mapped to GROUP_UNASSIGNED.
-                if (value == 16) 
+                if (value == (int)GroupAssign.unused) 
                     base.GroupIndex = Group.GROUP_UNASSIGNED;
                 else
                     base.GroupIndex = value;
