@@ -178,8 +178,8 @@ namespace BRATAZO.Dalie64PlugIn
 				{
 					return base.GroupIndex;
 				}
-				int value = Convert.ToInt32(p.Value);
-				return (value >= 0 && value < Dalie64Controller.MAX_GROUPCOUNT) ? value : Group.GROUP_UNASSIGNED;
+				int groupIndex = Convert.ToInt32(p.Value);
+				return (groupIndex >= 0 && groupIndex < Dalie64Controller.MAX_GROUPCOUNT) ? groupIndex : Group.GROUP_UNASSIGNED;
 			}
 			set
 			{
@@ -242,13 +242,13 @@ namespace BRATAZO.Dalie64PlugIn
 				return;
 			}
 			int imgIndex = 0;
-			int groupNumber = Group.GROUP_UNASSIGNED;
+			int groupIndex = Group.GROUP_UNASSIGNED;
 			bool isVisible = true;
 			bool isAssigned = false;
-			_etsParameter.GetElementTypes(ref imgIndex, ref isVisible, ref isAssigned, ref groupNumber);
-			if (isAssigned && groupNumber >= 0 && groupNumber < Dalie64Controller.MAX_GROUPCOUNT)
+			_etsParameter.GetElementTypes(ref imgIndex, ref isVisible, ref isAssigned, ref groupIndex);
+			if (isAssigned && groupIndex >= 0 && groupIndex < Dalie64Controller.MAX_GROUPCOUNT)
 			{
-				Dalie64Controller.Instance.Groups[groupNumber].AddECG(this);
+				Dalie64Controller.Instance.Groups[groupIndex].AddECG(this);
 			}
 			else if (Group != null)
 			{
