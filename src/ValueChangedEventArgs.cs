@@ -11,9 +11,9 @@ namespace BRATAZO.Dalie64PlugIn
 	{
 		public IDeviceParameter _deviceParamter;
 
-		public ValueChangedEventArgs(IDeviceParameter deviceParamter)
+		public ValueChangedEventArgs(IDeviceParameter deviceParameter)
 		{
-			_deviceParamter = deviceParamter;
+			_deviceParamter = deviceParameter;
 		}
 
 		public IDeviceParameter DeviceParamter
