@@ -43,7 +43,6 @@ namespace BRATAZO.Dalie64PlugIn
 
         #region Private Members
         static private Dalie64Controller instance;
-        PropertyChangedEventHandler h;
 
 		private List<ETSECG> _ecgs;
 		private List<DeviceECG> _deviceECGs;
@@ -76,36 +75,7 @@ namespace BRATAZO.Dalie64PlugIn
 			}
 		}
 
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            // Lock-free add: retry until the field still holds the delegate the new combination
-            // was built from, so concurrent subscribers are not lost.
-            add 
-	        {
-                PropertyChangedEventHandler h2 = h;
-		        PropertyChangedEventHandler h3;
-		        do 
-		        {
-			        h3 = h2;
-			        PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(h3, value);
-			        h2 = System.Threading.Interlocked.CompareExchange(ref h, value2, h3);
-		        }
-		        while ((object)h2 != h3);
-	        }
-            // Same compare-and-swap loop for removal.
-            remove 
-	        {
-		        PropertyChangedEventHandler h2 = h;
-		        PropertyChangedEventHandler h3;
-		        do 
-		        {
-			        h3 = h2;
-			        PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(h3, value);
-			        h2 = System.Threading.Interlocked.CompareExchange(ref h, value2, h3);
-		        }
-		        while ((object)h2 != h3);
-	        }
-        }
+        public event PropertyChangedEventHandler PropertyChanged;
 
 		public ETSParameter ETSParameter
 		{
@@ -318,9 +288,9 @@ namespace BRATAZO.Dalie64PlugIn
 		/// </summary>
 		protected void OnNotifyPropertyChanged(string name)
 		{
-			if (h != null)
+			if (PropertyChanged != null)
 			{
-				h(this, new PropertyChangedEventArgs(name));
+				PropertyChanged(this, new PropertyChangedEventArgs(name));
 			}
 		}		
 
