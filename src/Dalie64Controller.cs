@@ -188,8 +188,7 @@ namespace BRATAZO.Dalie64PlugIn
 						if (!string.IsNullOrEmpty(v))
 						{
 							IPAddress ip;
-							string r = p.DeviceParameter.Value as string;
-							IPAddress.TryParse(r, out ip);
+							IPAddress.TryParse(p.DeviceParameter.Value as string, out ip);
 							_ip = ip;
 						}
 					}
@@ -204,7 +203,7 @@ namespace BRATAZO.Dalie64PlugIn
 				{
 					// A null address is stored as an empty string.
 					string v = value != null ? value.ToString() : "";
-					p.DeviceParameter.Value = (string)v;
+					p.DeviceParameter.Value = v;
 				}
 				OnNotifyPropertyChanged("IP");
 			}
@@ -232,7 +231,7 @@ namespace BRATAZO.Dalie64PlugIn
 				ETSParameter p = this.ETSParameter == null ? null : this.ETSParameter.GetWithID(BRATAZO.Dalie64PlugIn.ETSParameter.ETS_CURRENTPORT_KEY);
 				if (p != null && p.DeviceParameter != null)
 				{
-					p.DeviceParameter.Value = (ushort)value;
+					p.DeviceParameter.Value = value;
 				}
 				OnNotifyPropertyChanged("Port");
 			}
@@ -1322,7 +1321,7 @@ namespace BRATAZO.Dalie64PlugIn
 						step.Item = Groups[itemVal & 0x3f];
 					}
 					// The device value 0 to 255 becomes a percentage: 128 gives round(50.2) = 50.
-					step.ItemValueValue = (byte)Math.Round((double)(bytesEFX_Step[n * 4 + 2] * 100/255f));
+					step.ItemValueValue = (byte)Math.Round(bytesEFX_Step[n * 4 + 2] * 100/255f);
 					// Time is stored in units of ten, so a byte of 3 becomes TimeSpanEnum value
 					// 30. WriteEffects divides by ten on the way back.
 					step.TimeSpan = (TimeSpanEnum)(bytesEFX_Step[n * 4 + 3] * 10);
@@ -1395,8 +1394,7 @@ namespace BRATAZO.Dalie64PlugIn
 				{
 					// UTF-8 bytes are cut to 10; shorter names stay zero-padded.
 					byte[] buff = enc.GetBytes(ecg.DevDescription);
-					int e = Math.Min(10, buff.Length);
-					Array.Copy(buff, 0, bytesEVG_Name, n * 10, e);
+					Array.Copy(buff, 0, bytesEVG_Name, n * 10, Math.Min(10, buff.Length));
 				}
 			}
 			
@@ -1406,8 +1404,7 @@ namespace BRATAZO.Dalie64PlugIn
 				if (grp.DevDescription != null)
 				{
 					byte[] buff = enc.GetBytes(grp.DevDescription);
-					int e = Math.Min(10, buff.Length);
-					Array.Copy(buff, 0, bytesGRP_Name, n * 10, e);
+					Array.Copy(buff, 0, bytesGRP_Name, n * 10, Math.Min(10, buff.Length));
 				}
 			}
 
@@ -1443,7 +1440,7 @@ namespace BRATAZO.Dalie64PlugIn
 			Application.DoEvents();
 			connection.WriteProperty(DeviceConnection.PropertyType.PropertyTypeEVG_Sync, bytesEVG_SYNC, MAX_ECGCOUNT);
             System.Threading.Thread.Sleep(500);
-			connection.WriteProperty(DeviceConnection.PropertyType.PropertyTypeEVG_ETS, bytesEVG_ETS, (ushort)(MAX_ECGCOUNT));
+			connection.WriteProperty(DeviceConnection.PropertyType.PropertyTypeEVG_ETS, bytesEVG_ETS, MAX_ECGCOUNT);
             progressIndicator.SetProgressValue(10);
             System.Threading.Thread.Sleep(500);
 			connection.WriteProperty(DeviceConnection.PropertyType.PropertyTypeEVG_Prop, bytesEVG_Prop, MAX_ECGCOUNT);
@@ -1494,8 +1491,7 @@ namespace BRATAZO.Dalie64PlugIn
 				if (!string.IsNullOrEmpty(scene.Description))
 				{
 					byte[] buff = System.Text.Encoding.UTF8.GetBytes(scene.Description);
-					int e = Math.Min(10, buff.Length);
-					Array.Copy(buff, 0, bytesScene_Name, n * 10, e);
+					Array.Copy(buff, 0, bytesScene_Name, n * 10, Math.Min(10, buff.Length));
 				}
 				foreach (SceneItem si in scene.Items)
 				{
@@ -1656,7 +1652,7 @@ namespace BRATAZO.Dalie64PlugIn
 						{
 							// Same item byte that ReadAll decodes: low 6 bits for the index, plus
 							// 0x40 for anything that is not a Group. A delay is 0x80 alone.
-							bytesEFX_Step[k + 1] = (byte)((byte)s.Item.Index & 0x3f | (byte)((s.Item is Group) ? 0x00 : 0x40));
+							bytesEFX_Step[k + 1] = (byte)(s.Item.Index & 0x3f | ((s.Item is Group) ? 0x00 : 0x40));
 						}
 						bytesEFX_Step[k + 2] = s.Value;
 						// Inverse of ReadAll: TimeSpanEnum value 30 is sent as 3.
