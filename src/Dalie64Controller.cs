@@ -1243,7 +1243,7 @@ namespace BRATAZO.Dalie64PlugIn
 				scene.Description = s;
 				Trace.WriteLine("ReadAll", "scene.Desciption = {0}", s);
 				// Groups
-				for (int i = 0; i < 16; i++)
+				for (int i = 0; i < MAX_GROUPCOUNT; i++)
 				{
 					int level = Group.GROUP_UNASSIGNED;
 					// Groups 0 to 7 use mask byte n*10, and groups 8 to 15 use byte n*10+1. Values
@@ -1266,7 +1266,7 @@ namespace BRATAZO.Dalie64PlugIn
 					}
 				}
 				// ECGs
-				for (int i = 0; i < 64; i++)
+				for (int i = 0; i < MAX_ECGCOUNT; i++)
 				{
 					int level = -1;
 					// Scene assign records are 10 bytes: bytes 0 and 1 are the group bit mask, and
