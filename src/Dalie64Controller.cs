@@ -482,8 +482,8 @@ namespace BRATAZO.Dalie64PlugIn
 			}
 			Trace.Enter("Initialize");
 			_etsParameter = etsParameter;
-			int n = 0;
-			int m = 0;
+			int nextEcg = 0;
+			int nextGroup = 0;
 			
 
 			// find all children and set them accordingly
@@ -493,11 +493,11 @@ namespace BRATAZO.Dalie64PlugIn
 				if (p.DeviceParameter.Name.StartsWith(BRATAZO.Dalie64PlugIn.ETSParameter.ETS_ECG_PREFIX))
 				{
 					// asume that the children are in order of their name so SL1 to SL64
-					ECGs[n++].ETSParameter = p;
+					ECGs[nextEcg++].ETSParameter = p;
 				}
 				else if (p.DeviceParameter.Name.StartsWith(BRATAZO.Dalie64PlugIn.ETSParameter.ETS_GROUP_PREFIX))
 				{
-					Groups[m++].ETSParameter = p;
+					Groups[nextGroup++].ETSParameter = p;
 				}
 				else if (p.DeviceParameter.Name == BRATAZO.Dalie64PlugIn.ETSParameter.ETS_SETTINGS_NAME)
 				{
@@ -1273,9 +1273,9 @@ namespace BRATAZO.Dalie64PlugIn
 					// bytes 2 to 9 are the ECG bit mask. ECG values sit 64 per scene. For scene 3,
 					// ECG 19: mask byte 3*10 + 19/8 + 2 = 34, bit 19 % 8 = 3, value at 3*64 + 19 =
 					// 211.
-					int lByte = n * 10 + (i / 8) + 2;
-					int rByte = i % 8;
-					if ((bytesScene_Assign[lByte] & (1 << rByte)) != 0)
+					int assignByte = n * 10 + (i / 8) + 2;
+					int bit = i % 8;
+					if ((bytesScene_Assign[assignByte] & (1 << bit)) != 0)
 					{
 						level = bytesScene_EVGValue[n * 64 + i ];
 					}
@@ -1501,9 +1501,9 @@ namespace BRATAZO.Dalie64PlugIn
 						// assign byte n*10 + i/8 + 2 and stores its level at n*64 + i.
 						bytesScene_EVGValue[n * 64 + si.ItemIndex] = si.Value;
 
-						int n2 = si.ItemIndex / 8 + 2;
-						int n3 = si.ItemIndex % 8;
-						bytesScene_Assign[n * 10 + n2] |= (byte)(1 << n3);
+						int byteOffset = si.ItemIndex / 8 + 2;
+						int bit = si.ItemIndex % 8;
+						bytesScene_Assign[n * 10 + byteOffset] |= (byte)(1 << bit);
 						
 					}
 					else if (si.ItemType == typeof(Group))
