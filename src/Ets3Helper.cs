@@ -138,11 +138,11 @@ namespace BRATAZO.Dalie64PlugIn
         private static void ReadTwoLevelGroupAddresses()
         {
             EIBA.Interop.EtecFwk.FormatterParserClass formatter = new EIBA.Interop.EtecFwk.FormatterParserClass();
-            string tempString = formatter.Format(1, "eteC.GroupAddress", 0);
+            string formattedAddress = formatter.Format(1, "eteC.GroupAddress", 0);
 
             // Formats address 1 in the tool's current style. Exactly one '/' means two-level
             // addresses; three-level output has two.
-            s_twoLevelGroups = (tempString.Split('/').Length == 2);
+            s_twoLevelGroups = (formattedAddress.Split('/').Length == 2);
         }
 
     }
