@@ -123,7 +123,7 @@ namespace BRATAZO.Dalie64PlugIn
                 {
                     Label descLabel;
                     IParameterType parType;
-                    Point tmpPoint;
+                    Point widgetLocation;
                     Control ctl = null;
 
                     // Hidden parameters get no row at all, so visible rows close up without gaps.
@@ -140,7 +140,7 @@ namespace BRATAZO.Dalie64PlugIn
                         #region Create and position Widget
                         // The widget position is taken before Y advances, so widget and label
                         // share a row.
-                        tmpPoint = new Point(location.X + labelSize.Width + distance, location.Y - 3);
+                        widgetLocation = new Point(location.X + labelSize.Width + distance, location.Y - 3);
                         location.Y += labelSize.Height + distance;
 
                         parType = dPar.Parameter.ParameterType;
@@ -153,7 +153,7 @@ namespace BRATAZO.Dalie64PlugIn
                                 int indexToSet;
                                 ctl = new ComboBox();
                                 ctl.Size = widgetSize;
-                                ctl.Location = tmpPoint;
+                                ctl.Location = widgetLocation;
                                 // GroupAssign is shown but cannot be changed here.
                                 if (dPar.Name == "GroupAssign") ctl.Enabled = false;
                                 foreach (IParameterEnumValue enumValue in (IParameterEnumValues)parType.ParameterEnumValues)
@@ -183,7 +183,7 @@ namespace BRATAZO.Dalie64PlugIn
                             case EIBA.Interop.EtecDOM.EtecBaseType.NUMERIC_BOX:
                                 ctl = new NumericUpDown();
                                 ctl.Size = widgetSize;
-                                ctl.Location = tmpPoint;
+                                ctl.Location = widgetLocation;
                                 (ctl as NumericUpDown).Minimum = Convert.ToInt32(parType.MinimumValue);
                                 (ctl as NumericUpDown).Maximum = Convert.ToInt32(parType.MaximumValue);
 
@@ -203,7 +203,7 @@ namespace BRATAZO.Dalie64PlugIn
                             case EIBA.Interop.EtecDOM.EtecBaseType.EDITBOX:
                                 ctl = new TextBox();
                                 ctl.Size = widgetSize;
-                                ctl.Location = tmpPoint;
+                                ctl.Location = widgetLocation;
 
                                 (ctl as TextBox).MaxLength = parType.SizeInBits / 8;
 
@@ -303,7 +303,7 @@ namespace BRATAZO.Dalie64PlugIn
         /// </summary>
         private IParameterEnumValue GetParameterEnumValueForParameterAndDisplayedValue(IDeviceParameter parameter, string displayedValue)
         {
-            foreach (IParameterEnumValue pev in (IParameterEnumValues)((IParameterType)parameter.Parameter.ParameterType).ParameterEnumValues)
+            foreach (IParameterEnumValue pev in (IParameterEnumValues)parameter.Parameter.ParameterType.ParameterEnumValues)
             {
                 if (pev.DisplayedValue == displayedValue)
                 {
