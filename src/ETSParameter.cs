@@ -249,8 +249,8 @@ namespace BRATAZO.Dalie64PlugIn
                     }
                     if (pl.Name == "GroupAssign")
                     {
-                        int g = (int)pl.Value;
-                        if (g != (int)GroupAssign.unused)
+                        int groupAssign = (int)pl.Value;
+                        if (groupAssign != (int)GroupAssign.unused)
                         {
                         }
                     }
@@ -401,14 +401,13 @@ namespace BRATAZO.Dalie64PlugIn
 
         public void ToXml(XmlElement parent)
         {
-            string id = ID;
             XmlElement node = parent.OwnerDocument.CreateElement("DeviceParameter");
-            XmlAttribute attr = parent.OwnerDocument.CreateAttribute("id");
-            attr.Value = id;
-            node.Attributes.Append(attr);
+            XmlAttribute attrId = parent.OwnerDocument.CreateAttribute("id");
+            attrId.Value = ID;
+            node.Attributes.Append(attrId);
             if (DeviceParameter != null && DeviceParameter.Value != null)
             {
-                XmlAttribute attrMore = parent.OwnerDocument.CreateAttribute("value");
+                XmlAttribute attrValue = parent.OwnerDocument.CreateAttribute("value");
                 IParameterType paramType = DeviceParameter.Parameter.ParameterType;
                 // Values are written as integer, decimal or string text; any other base type gets
                 // a value attribute with an empty value, which the importers skip.
@@ -416,19 +415,19 @@ namespace BRATAZO.Dalie64PlugIn
                 {
                     case EtecBaseType.eBase_BYTE:
                     case EtecBaseType.eBase_SHORT:
-                        attrMore.Value = Convert.ToInt32(DeviceParameter.Value).ToString();
+                        attrValue.Value = Convert.ToInt32(DeviceParameter.Value).ToString();
                         break;
                     case EtecBaseType.eBase_DOUBLE:
                     case EtecBaseType.eBase_REAL:
                         // Written and parsed (SetParameterValue) with the invariant culture, so
                         // the decimal separator is the same on every machine.
-                        attrMore.Value = Convert.ToDecimal(DeviceParameter.Value).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        attrValue.Value = Convert.ToDecimal(DeviceParameter.Value).ToString(System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case EtecBaseType.eBase_STRING:
-                        attrMore.Value = Convert.ToString(DeviceParameter.Value);
+                        attrValue.Value = Convert.ToString(DeviceParameter.Value);
                         break;
                 }
-                node.Attributes.Append(attrMore);
+                node.Attributes.Append(attrValue);
             }
             // Children are written in dictionary order, not display order.
             foreach (var parameter in _children.Values)
@@ -453,7 +452,7 @@ namespace BRATAZO.Dalie64PlugIn
         /// XML element id, so parameter sets can be applied where unique numbers differ; call
         /// between BeginImport and EndImport.
         /// </summary>
-        public void ImportFromXml(XmlNode xmlNode, XmlNode TheParent)
+        public void ImportFromXml(XmlNode xmlNode, XmlNode parentNode)
         {
             if (xmlNode == null || _all == null) return;
             try
@@ -473,7 +472,7 @@ namespace BRATAZO.Dalie64PlugIn
                         name = name.Substring(name.LastIndexOf("-"));
                         // Only nested elements are matched; the top element passed with a null
                         // parent is just recursed into.
-                        if (TheParent != null)
+                        if (parentNode != null)
                         {
                             _trace.WriteLine("searching for XML '" + attrId.Value + "' ('" + name + "')");
                             foreach (ETSParameter parameter in AllChildren)
@@ -490,9 +489,9 @@ namespace BRATAZO.Dalie64PlugIn
                                         // nameChild is the part after the last hyphen of the
                                         // parent id; nameSelect starts one character after
                                         // "Select", or is the whole id if "Select" is absent.
-                                        var nameChild = TheParent.Attributes["id"].Value;
+                                        var nameChild = parentNode.Attributes["id"].Value;
                                         nameChild = nameChild.Substring(nameChild.LastIndexOf("-") + 1);
-                                        var nameSelect = TheParent.Attributes["id"].Value;
+                                        var nameSelect = parentNode.Attributes["id"].Value;
                                         nameSelect = nameSelect.Substring(nameSelect.LastIndexOf("Select") + 1);
                                         _trace.WriteLine("Parent '" +
                                             parameter.DeviceParameter.Parameter.ParentParameter.StdText + "' ('" + nameChild + "')");
@@ -719,21 +718,21 @@ namespace BRATAZO.Dalie64PlugIn
         /// </summary>
         public int CompareTo(object obj)
         {
-            ETSParameter test = (ETSParameter)obj;
-            if (test.DeviceParameter == null || DeviceParameter == null) return 0;
-            if (DeviceParameter.Parameter.DisplayOrder > test.DeviceParameter.Parameter.DisplayOrder)
+            ETSParameter other = (ETSParameter)obj;
+            if (other.DeviceParameter == null || DeviceParameter == null) return 0;
+            if (DeviceParameter.Parameter.DisplayOrder > other.DeviceParameter.Parameter.DisplayOrder)
             {
                 return 1;
             }
-            if (DeviceParameter.Parameter.DisplayOrder < test.DeviceParameter.Parameter.DisplayOrder)
+            if (DeviceParameter.Parameter.DisplayOrder < other.DeviceParameter.Parameter.DisplayOrder)
             {
                 return -1;
             }
-            if (DeviceParameter.Parameter.IsPageParameter && !test.DeviceParameter.Parameter.IsPageParameter)
+            if (DeviceParameter.Parameter.IsPageParameter && !other.DeviceParameter.Parameter.IsPageParameter)
             {
                 return -1;
             }
-            if (test.DeviceParameter.Parameter.IsPageParameter && !DeviceParameter.Parameter.IsPageParameter)
+            if (other.DeviceParameter.Parameter.IsPageParameter && !DeviceParameter.Parameter.IsPageParameter)
             {
                 return 1;
             }
@@ -780,22 +779,22 @@ namespace BRATAZO.Dalie64PlugIn
         /// </summary>
         public static List<IDeviceParameter> GetDependentDeviceParameter(ETSParameter etsParameter)
         {
-            var dependends = new List<IDeviceParameter>();
+            var dependents = new List<IDeviceParameter>();
             // A page parameter yields an empty list, not itself.
             if (etsParameter.DeviceParameter.Parameter.IsPageParameter)
             {
-                return dependends;
+                return dependents;
             }
-            dependends.Add(etsParameter.DeviceParameter);
+            dependents.Add(etsParameter.DeviceParameter);
             foreach (ETSParameter child in etsParameter.Children)
             {
                 if (child.DeviceParameter.Parameter.IsPageParameter)
                 {
                     break;
                 }
-                dependends.AddRange(GetDependentDeviceParameter(child));
+                dependents.AddRange(GetDependentDeviceParameter(child));
             }
-            return dependends;
+            return dependents;
         }
 
         private static Trace _trace = new Trace("DALI", "ETSParameter", true);
