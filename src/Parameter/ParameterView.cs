@@ -32,13 +32,11 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
         /// TabIndex of the control that had focus before the tabs were rebuilt. -1 means there is
         /// no focus to restore. RefreshTabPages reads this value and then resets it to -1.
         /// </summary>
-        private int SelectedTabIndex = -1;
+        private int focusedControlTabIndex = -1;
 
         public ParameterView()
         {
             InitializeComponent();
-
-            ComponentResourceManager resources = new ComponentResourceManager(typeof(ParameterView));
 
             this.importToolStripMenuItem = new ToolStripMenuItem();
             this.importAllToolStripMenuItem = new ToolStripMenuItem();
@@ -222,9 +220,9 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                         this.RefreshTabPages();
                     }
                 }
-                catch (Exception e1)
+                catch (Exception ex)
                 {
-                    Trace.WriteLine("Synchronize", e1);
+                    Trace.WriteLine("Synchronize", ex);
 
                     ShowMessageBox(Bratazo.LocalizedText.Get("MSGBOX_TITLE_SYNCERROR", "Sync Error"),
                                    string.Format(Bratazo.LocalizedText.Get("MSGBOX_TEXT_SYNCERROR", "check phy. address")));
@@ -462,9 +460,9 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                         this.RefreshTabPages();
                     }
                 }
-                catch (Exception e1)
+                catch (Exception ex)
                 {
-                    Trace.WriteLine("ReadDescription", e1);
+                    Trace.WriteLine("ReadDescription", ex);
 
                     ShowMessageBox(Bratazo.LocalizedText.Get("MSGBOX_TITLE_SYNCERROR", "Sync Error"),
                                    string.Format(Bratazo.LocalizedText.Get("MSGBOX_TEXT_SYNCERROR", "check phy. address")));
@@ -553,9 +551,9 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                         Dalie64Controller.Instance.Write(connection, this);
                     }
                 }
-                catch (Exception e2)
+                catch (Exception ex)
                 {
-                    Trace.WriteLine("Synchronize", e2);
+                    Trace.WriteLine("Synchronize", ex);
 
                     ShowMessageBox(Bratazo.LocalizedText.Get("MSGBOX_TITLE_SYNCERROR", "Sync Error"),
                                    string.Format(Bratazo.LocalizedText.Get("MSGBOX_TEXT_SYNCERROR", "check phy. address")));
@@ -879,17 +877,17 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
 
                 if (control.Focused)
                 {
-                    this.SelectedTabIndex = control.TabIndex;
+                    this.focusedControlTabIndex = control.TabIndex;
                     break;
                 }
             }
 
             this.RefreshTabPages();
 
-            ETSECG eTSECG = null;
+            ETSECG ecg = null;
             if (this.treeViewGroups.SelectedNode != null && this.treeViewGroups.SelectedNode.ContextMenuStrip != null && this.treeViewGroups.SelectedNode.ContextMenuStrip.Tag != null)
             {
-                eTSECG = this.treeViewGroups.SelectedNode.ContextMenuStrip.Tag as ETSECG;
+                ecg = this.treeViewGroups.SelectedNode.ContextMenuStrip.Tag as ETSECG;
             }
 
             // check if ECG has battery connected
@@ -899,19 +897,19 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                 {
                     treeViewGroups.SelectedNode.ImageIndex = 7;
                     treeViewGroups.SelectedNode.SelectedImageIndex = 7;
-                    eTSECG.CentralBattery = 1;
+                    ecg.CentralBattery = 1;
                 }
                 else
                 {
                     treeViewGroups.SelectedNode.ImageIndex = 1;
                     treeViewGroups.SelectedNode.SelectedImageIndex = 1;
-                    eTSECG.CentralBattery = 0;
+                    ecg.CentralBattery = 0;
                 }
             }
             else if (e.DeviceParamter.Parameter.Name.EndsWith("EMConvTyp"))
             {
-                if (eTSECG != null)
-                { eTSECG.ValidateGroupAssignment(); }
+                if (ecg != null)
+                { ecg.ValidateGroupAssignment(); }
 
                 // The rebuild recreates every node, so the position under root is saved and
                 // reapplied. This holds only while the rebuilt tree keeps the same order and
@@ -922,16 +920,16 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
             }
             else if (e.DeviceParamter.Parameter.Name.EndsWith("ECG Type"))
             {
-                if (eTSECG != null)
-                { eTSECG.ValidateGroupAssignment(); }
+                if (ecg != null)
+                { ecg.ValidateGroupAssignment(); }
 
                 int selectedIndex = this.treeViewGroups.SelectedNode.Index;
                 this.CreateTreeNodes();
                 this.treeViewGroups.SelectedNode = this.treeViewGroups.Nodes[0].Nodes[selectedIndex];
             }
-            else if (e.DeviceParamter.Parameter.Name == "GroupAssign" && eTSECG != null)
+            else if (e.DeviceParamter.Parameter.Name == "GroupAssign" && ecg != null)
             {
-                eTSECG.ValidateGroupAssignment();
+                ecg.ValidateGroupAssignment();
                 Dalie64Controller.Instance.UpdateGroupAssignment(this.treeViewGroups.SelectedNode.ContextMenuStrip.Tag as ETSECG);
                 int selectedIndex = this.treeViewGroups.SelectedNode.Index;
                 this.CreateTreeNodes();
@@ -964,7 +962,7 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                 {
                     this.tabControlParameters.SelectedTab = tabPage;
 
-                    if (this.SelectedTabIndex < 0)
+                    if (this.focusedControlTabIndex < 0)
                     { break; }
 
                     // DoEvents lets the new tab's controls be created before one of them is
@@ -979,19 +977,19 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                         // saved index. Example: if the saved index is 3 and the controls have
                         // TabIndex 1, 2, 4, 5, the control at 4 is found and the control after it
                         // gets focus.
-                        if (control.TabIndex > this.SelectedTabIndex)
+                        if (control.TabIndex > this.focusedControlTabIndex)
                         {
                             // When the found control is the last one, the focus stays put.
-                            Control nexControl = tabPage.GetNextControl(control, true);
-                            if (nexControl != null)
-                            { nexControl.Select(); }
+                            Control nextControl = tabPage.GetNextControl(control, true);
+                            if (nextControl != null)
+                            { nextControl.Select(); }
                             break;
                         }
                     }
 
                     // The saved index is used only once. Later refreshes leave focus alone until
                     // TabPage_ValueChanged saves a new index.
-                    this.SelectedTabIndex = -1;
+                    this.focusedControlTabIndex = -1;
                     break;
                 }
             }
