@@ -663,7 +663,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
 
                     // Only the exception message tells the two failures apart, so the text
                     // "Com18Failed" must match exactly what the controller throws.
-                    if (exc.Message.ToString() != "Com18Failed")
+                    if (exc.Message != "Com18Failed")
                     {
                         ShowMessageBox(Bratazo.LocalizedText.Get("MSGBOX_TITLE_SYNCERROR", "Sync Error"), string.Format(Bratazo.LocalizedText.Get("MSGBOX_TEXT_SYNCERROR", "check phy. address"), new object[0]));
                     }
@@ -921,7 +921,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
             {
                 if (ecg.DeviceECG != null)
                 {
-                    Color col = ColorForState((this.dataGridView.Rows[e.RowIndex].DataBoundItem as ETSECG).DeviceECG.State);
+                    Color col = ColorForState(ecg.DeviceECG.State);
                     if (col != Color.Black)
                     {
                         e.CellStyle.SelectionBackColor = e.CellStyle.BackColor = col;
@@ -1000,7 +1000,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                     }
                     else if (row != null)
                     {
-                        if ((deviceECG.Type == 0xff) || (deviceECG.IsEmergencyLamp == (row.DataBoundItem as ETSECG).IsEmergencyLamp))
+                        if ((deviceECG.Type == 0xff) || (deviceECG.IsEmergencyLamp == ecg.IsEmergencyLamp))
                         {
                             e.Effect = DragDropEffects.Move;
                         }
@@ -1155,7 +1155,6 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
 
             if (e.Data.GetDataPresent(typeof(ETSECG)))
             {
-                var data = e.Data.GetData(typeof(ETSECG));
                 e.Effect = DragDropEffects.Move;
             }
             else if (e.Data.GetDataPresent(typeof(DataGridViewSelectedRowCollection)))
