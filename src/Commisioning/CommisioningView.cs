@@ -20,7 +20,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
         /// UpdateDeviceList keeps listing them as unassigned until the next sync, new or post
         /// installation clears the map.
         /// </summary>
-        private Dictionary<int, DeviceECG> _addtionalTargets = new Dictionary<int, DeviceECG>();
+        private Dictionary<int, DeviceECG> _additionalTargets = new Dictionary<int, DeviceECG>();
 
         private ToolStripMenuItem importToolStripMenuItem;
         private ToolStripMenuItem exportToolStripMenuItem;
@@ -93,7 +93,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
             dataGridView.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.DataGridView_CellFormatting);
             dataGridView.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.DataGridView_DataBindingComplete);
             dataGridView.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.DataGridView_CellEndEdit);
-            dataGridView.EditingControlKeyDown += new KeyEventHandler(this._ctl_KeyDown);
+            dataGridView.EditingControlKeyDown += new KeyEventHandler(this.DataGridView_EditingControlKeyDown);
             treeViewDeviceECGs.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.TreeViewDeviceECGs_ItemDrag);
             dataGridView.MouseMove += new System.Windows.Forms.MouseEventHandler(this.DataGridView_MouseMove);
             dataGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.DataGridView_DragDrop);
@@ -220,14 +220,14 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
             this.dataGridView.Columns.Clear();
 
 
-            DataGridViewImageColumn imageCoumn = new DataGridViewImageColumn();
-            imageCoumn.ImageLayout = DataGridViewImageCellLayout.Normal;
-            imageCoumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells;
-            DataGridViewTextBoxColumn flagCoumn = new DataGridViewTextBoxColumn();
-            flagCoumn.DataPropertyName = "FlagName";
-            flagCoumn.ReadOnly = true;
-            flagCoumn.HeaderText = Bratazo.LocalizedText.Get("COLUMN_FLAG_TEXT", "Flag");
-            flagCoumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
+            DataGridViewImageColumn imageColumn = new DataGridViewImageColumn();
+            imageColumn.ImageLayout = DataGridViewImageCellLayout.Normal;
+            imageColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells;
+            DataGridViewTextBoxColumn flagColumn = new DataGridViewTextBoxColumn();
+            flagColumn.DataPropertyName = "FlagName";
+            flagColumn.ReadOnly = true;
+            flagColumn.HeaderText = Bratazo.LocalizedText.Get("COLUMN_FLAG_TEXT", "Flag");
+            flagColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             DataGridViewTextBoxColumn typeColumn = new DataGridViewTextBoxColumn();
             typeColumn.DataPropertyName = "TypeString";
             typeColumn.ReadOnly = true;
@@ -270,8 +270,8 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
             commissioningColumn.HeaderText = Bratazo.LocalizedText.Get("COLUMN_COMMISSONING_TEXT", "Commissioning");
             commissioningColumn.Width = 50;
 
-            this.dataGridView.Columns.Add(imageCoumn);
-            this.dataGridView.Columns.Add(flagCoumn);
+            this.dataGridView.Columns.Add(imageColumn);
+            this.dataGridView.Columns.Add(flagColumn);
             this.dataGridView.Columns.Add(typeColumn);
             this.dataGridView.Columns.Add(numberColumn);
             this.dataGridView.Columns.Add(descColumn);
@@ -361,9 +361,9 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                     if (assignedECGs[ecg.Index].GroupIndex < Dalie64Controller.MAX_GROUPCOUNT)
                         continue;
                 }
-                else if (_addtionalTargets.ContainsKey(ecg.Index))
+                else if (_additionalTargets.ContainsKey(ecg.Index))
                 {
-                    if (_addtionalTargets[ecg.Index].GroupIndex < Dalie64Controller.MAX_GROUPCOUNT)
+                    if (_additionalTargets[ecg.Index].GroupIndex < Dalie64Controller.MAX_GROUPCOUNT)
                         continue;
                 }
                 else if ((ecg.ETSECG != null) || ((ecg.GroupIndex != 32) && (ecg.IsEmergencyLamp == false)))
@@ -704,7 +704,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                 {
                     Dalie64Controller.Instance.Synchronize(Connection, this);
                     this._synced = true;
-                    this._addtionalTargets.Clear();
+                    this._additionalTargets.Clear();
                     this.UpdateDeviceList();
                     this.UpdateTreeView();
                     retVal = true;
@@ -806,7 +806,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                     Dalie64Controller.Instance.Synchronize(Connection, this);
                     Dalie64Controller.Instance.ClearTargetECGs();
                     Dalie64Controller.Instance.ClearDummies();
-                    this._addtionalTargets.Clear();
+                    this._additionalTargets.Clear();
                     this.UpdateDeviceList();
                     this.UpdateTreeView();
                     this.dataGridView.Invalidate();
@@ -863,7 +863,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                     Dalie64Controller.Instance.Synchronize(Connection, this);
                     Dalie64Controller.Instance.ClearTargetECGs();
                     Dalie64Controller.Instance.ClearDummies();
-                    this._addtionalTargets.Clear();
+                    this._additionalTargets.Clear();
                     this.UpdateDeviceList();
                     this.UpdateTreeView();
                     this.dataGridView.Invalidate();
@@ -1050,11 +1050,11 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                     DeviceECG deviceECG = e.Data.GetData(typeof(DeviceECG)) as DeviceECG;
                     ETSECG ecg = this.dataGridView.Rows[info.RowIndex].DataBoundItem as ETSECG;
                     // If the row was already matched to a device marked 32, that device is kept in
-                    // _addtionalTargets so it stays visible in the unassigned list after the row
+                    // _additionalTargets so it stays visible in the unassigned list after the row
                     // takes a new target.
-                    if ((ecg.TargetDeviceECG != null) && (ecg.TargetDeviceECG.GroupIndex == 32) && !_addtionalTargets.ContainsKey(ecg.TargetDeviceECG.Index))
+                    if ((ecg.TargetDeviceECG != null) && (ecg.TargetDeviceECG.GroupIndex == 32) && !_additionalTargets.ContainsKey(ecg.TargetDeviceECG.Index))
                     {
-                        _addtionalTargets.Add(ecg.TargetDeviceECG.Index, ecg.TargetDeviceECG);
+                        _additionalTargets.Add(ecg.TargetDeviceECG.Index, ecg.TargetDeviceECG);
                     }
                     // The dropped device is copied, so the row's target is a separate object whose
                     // GroupIndex can follow the row's group without touching the synced device in
@@ -1809,7 +1809,7 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
             }
         }
 
-        private void _ctl_KeyDown(object sender, KeyEventArgs e)
+        private void DataGridView_EditingControlKeyDown(object sender, KeyEventArgs e)
         {
 
             if (e.Control && e.KeyCode == Keys.C)
@@ -1832,14 +1832,14 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                 ctl.Text = string.Empty;
                 if (clipboardText != null && clipboardText.Length > 0)
                 {
-                    string[] lines = clipboardText.Split(new char[] { '\t' });
-                    if (lines.Length > SelectedFieldIndex)
+                    string[] fields = clipboardText.Split(new char[] { '\t' });
+                    if (fields.Length > SelectedFieldIndex)
                     {
-                        ctl.Text = lines[SelectedFieldIndex];
+                        ctl.Text = fields[SelectedFieldIndex];
                     }
                     else
                     {
-                        ctl.Text = lines[0];
+                        ctl.Text = fields[0];
                     }
                 }
                 e.SuppressKeyPress = true;
