@@ -30,8 +30,7 @@ namespace BRATAZO.Dalie64PlugIn {
           // Type.GetType returns null for a name it cannot resolve, leaving ItemType null.
           this._itemType = Type.GetType(attr.Value);
         }
-        int
-num;
+        int num;
         attr = element.Attributes["itemindex"];
         if (attr != null && !string.IsNullOrEmpty(attr.Value) && int.TryParse(attr.Value, out num)) {
           this._itemIndex = num;
@@ -94,17 +93,17 @@ num;
     }
     public byte Value {
       get {
-        Byte dimval = (byte)this._itemValue;
+        Byte percent = (byte)this._itemValue;
         // Percent is scaled to a raw byte: 100% gives round(255.0) = 255, 50% gives round(127.5) =
         // 128.
-        int val = (int)Math.Round(dimval * 2.55);
+        int val = (int)Math.Round(percent * 2.55);
         return (byte)val;
       }
       set {
         // Raw byte back to percent: 255 gives 100, 128 gives round(50.2) = 50, so a round trip
         // through Value can shift by one step.
-        Byte onepc = (byte)Math.Round((double)(value * 100.0f / 255f));
-        this._itemValue = (ItemValueEnum)onepc;
+        Byte percent = (byte)Math.Round(value * 100.0f / 255f);
+        this._itemValue = (ItemValueEnum)percent;
       }
     }
     } // SceneItem
