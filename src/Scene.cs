@@ -106,12 +106,12 @@ namespace BRATAZO.Dalie64PlugIn
 			// is cast to XmlElement, so the element may hold only elements. Only those named
 			// "SceneItem" are read, each as a plain SceneItem.
 			Items.Clear();
-			foreach (XmlElement eel in element.ChildNodes)
+			foreach (XmlElement itemElement in element.ChildNodes)
 			{
-				if (eel.Name == typeof(SceneItem).Name)
+				if (itemElement.Name == typeof(SceneItem).Name)
 				{
 					SceneItem sceneItem = new SceneItem();
-					sceneItem.InitWithXml(eel);
+					sceneItem.InitWithXml(itemElement);
 					Items.Add(sceneItem);
 				}
 			}
