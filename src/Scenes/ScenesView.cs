@@ -702,16 +702,14 @@ namespace BRATAZO.Dalie64PlugIn.Scenes
                 // off, that is the row being edited.
                 if (dataGridView.SelectedRows.Count > 0)
                 {
-                    DataGridViewRow object_row = dataGridView.SelectedRows[0];
-                    SceneItem sceneItem = object_row.DataBoundItem as SceneItem;
+                    SceneItem sceneItem = dataGridView.SelectedRows[0].DataBoundItem as SceneItem;
 
-                    var selectedObject = cbo.SelectedValue;
                     try
                     {
                         // SelectedValue may be a plain number, or the whole KeyValuePair entry
                         // when ValueMember has not taken effect. The catch handles the second
                         // form.
-                        sceneItem.ItemValueValue = Convert.ToInt32(selectedObject);
+                        sceneItem.ItemValueValue = Convert.ToInt32(cbo.SelectedValue);
                     }
                     catch
                     {
