@@ -335,18 +335,18 @@ namespace BRATAZO.Dalie64PlugIn.Scenes
 
             // Candidates are all groups plus only the devices that have no group. A device in a
             // group can only enter a scene through its group.
-            List<ControllerItem> addedControllerItems = new List<ControllerItem>();
+            List<ControllerItem> candidateItems = new List<ControllerItem>();
 
             foreach (Group group in Dalie64Controller.Instance.Groups)
             {
-                addedControllerItems.Add(group);
+                candidateItems.Add(group);
             }
 
             foreach (ETSECG ecg in Dalie64Controller.Instance.ECGs)
             {
                 if (ecg.Group == null)
                 {
-                    addedControllerItems.Add(ecg);
+                    candidateItems.Add(ecg);
                 }
             }
 
@@ -354,13 +354,13 @@ namespace BRATAZO.Dalie64PlugIn.Scenes
             // added. Each item can therefore appear at most once per scene.
             foreach (SceneItem sceneItem in this.SelectedScene.Items)
             {
-                if (addedControllerItems.Contains(sceneItem.Item))
+                if (candidateItems.Contains(sceneItem.Item))
                 {
-                    addedControllerItems.Remove(sceneItem.Item);
+                    candidateItems.Remove(sceneItem.Item);
                 }
             }
 
-            foreach (ControllerItem ci in addedControllerItems)
+            foreach (ControllerItem ci in candidateItems)
             {
                 TreeNode node = new TreeNode(ci.Name);
                 node.Tag = ci;
