@@ -374,7 +374,7 @@ namespace BRATAZO.Dalie64PlugIn.Effects
 
         private void InitializeEffectsTreeView()
         {
-            using (WaitCursor wCursor = new WaitCursor())
+            using (new WaitCursor())
             {
                 // create root node for DALI
                 treeViewEffects.Nodes.Clear();
@@ -714,7 +714,7 @@ namespace BRATAZO.Dalie64PlugIn.Effects
         private void ButtonDownload_Click(object sender, EventArgs e)
         {
             System.Diagnostics.Trace.WriteLine("ButtonDownload_Click");
-            using (WaitCursor wCursor = new WaitCursor())
+            using (new WaitCursor())
             {
                 // create the connection
                 try
@@ -739,7 +739,7 @@ namespace BRATAZO.Dalie64PlugIn.Effects
                     // someone pushed the stop button during syncing, so it's dirty
                     IsDirty = true;
                     System.Diagnostics.Trace.WriteLine(exception, "ButtonDownload_Click");
-                    ShowMessageBox(LocalizedText.Get("MSGBOX_TITLE_SYNCERROR", "Sync Error"), String.Format(LocalizedText.Get("MSGBOX_TEXT_SYNCERROR", "check phy. address"), new object[0]));
+                    ShowMessageBox(LocalizedText.Get("MSGBOX_TITLE_SYNCERROR", "Sync Error"), String.Format(LocalizedText.Get("MSGBOX_TEXT_SYNCERROR", "check phy. address")));
                 }
                 // The progress indicator is reset on both success and failure.
                 this.ResetProgressIndicator();
