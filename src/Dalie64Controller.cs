@@ -271,7 +271,7 @@ namespace BRATAZO.Dalie64PlugIn
 			// or ClearForReload forces a new read.
 			if (!_firmware.IsValid)
 			{
-				_firmware.buildFromArray(TheConnection.ReadFirmwareProperty());
+				_firmware.BuildFromArray(TheConnection.ReadFirmwareProperty());
 			}
 			return _firmware;
 		}

@@ -9,7 +9,7 @@ namespace BRATAZO.Dalie64PlugIn {
     /// <param name="TheData">Minimum 2, maximum 3 bytes array with the firmware
     /// data
     /// </param>
-    public void buildFromArray(byte[] TheData) {
+    public void BuildFromArray(byte[] TheData) {
       if (TheData != null) {
         if (TheData.Length == 3) {
           // full custom data

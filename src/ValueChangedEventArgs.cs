@@ -9,18 +9,18 @@ namespace BRATAZO.Dalie64PlugIn
 	/// </summary>
 	public class ValueChangedEventArgs : EventArgs
 	{
-		public IDeviceParameter _deviceParamter;
+		public IDeviceParameter _deviceParameter;
 
 		public ValueChangedEventArgs(IDeviceParameter deviceParameter)
 		{
-			_deviceParamter = deviceParameter;
+			_deviceParameter = deviceParameter;
 		}
 
-		public IDeviceParameter DeviceParamter
+		public IDeviceParameter DeviceParameter
 		{
 			get
 			{
-				return _deviceParamter;
+				return _deviceParameter;
 			}
 		}
 

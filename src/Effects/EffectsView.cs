@@ -618,7 +618,6 @@ namespace BRATAZO.Dalie64PlugIn.Effects
             }
             else
             {
-                //操作終了
                 if (eStep == null) return;
             }
 

@@ -891,9 +891,9 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
             }
 
             // check if ECG has battery connected
-            if (e.DeviceParamter.Parameter.Name.EndsWith("EMwithCBat"))
+            if (e.DeviceParameter.Parameter.Name.EndsWith("EMwithCBat"))
             {
-                if (Convert.ToInt32(e.DeviceParamter.Value) == 1)
+                if (Convert.ToInt32(e.DeviceParameter.Value) == 1)
                 {
                     treeViewGroups.SelectedNode.ImageIndex = 7;
                     treeViewGroups.SelectedNode.SelectedImageIndex = 7;
@@ -906,7 +906,7 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                     ecg.CentralBattery = 0;
                 }
             }
-            else if (e.DeviceParamter.Parameter.Name.EndsWith("EMConvTyp"))
+            else if (e.DeviceParameter.Parameter.Name.EndsWith("EMConvTyp"))
             {
                 if (ecg != null)
                 { ecg.ValidateGroupAssignment(); }
@@ -918,7 +918,7 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                 this.CreateTreeNodes();
                 this.treeViewGroups.SelectedNode = this.treeViewGroups.Nodes[0].Nodes[selectedIndex];
             }
-            else if (e.DeviceParamter.Parameter.Name.EndsWith("ECG Type"))
+            else if (e.DeviceParameter.Parameter.Name.EndsWith("ECG Type"))
             {
                 if (ecg != null)
                 { ecg.ValidateGroupAssignment(); }
@@ -927,7 +927,7 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                 this.CreateTreeNodes();
                 this.treeViewGroups.SelectedNode = this.treeViewGroups.Nodes[0].Nodes[selectedIndex];
             }
-            else if (e.DeviceParamter.Parameter.Name == "GroupAssign" && ecg != null)
+            else if (e.DeviceParameter.Parameter.Name == "GroupAssign" && ecg != null)
             {
                 ecg.ValidateGroupAssignment();
                 Dalie64Controller.Instance.UpdateGroupAssignment(this.treeViewGroups.SelectedNode.ContextMenuStrip.Tag as ETSECG);
