@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Resources;
+using System.Xml;
 
 using EIBA.Interop.EtecDOM;
 
@@ -119,6 +120,28 @@ namespace BRATAZO.Dalie64PlugIn
 
             // Passing this as owner makes the box modal to the window that contains the view.
             MessageBox.Show(this, text, caption);
+        }
+
+        /// <summary>
+        /// Loads a file to import. With no resolver, the file cannot pull in external DTDs or
+        /// entities while it loads. A damaged or non-XML file is reported under the Import title
+        /// and gives null, so the caller imports nothing.
+        /// </summary>
+        protected XmlDocument LoadImportFile(string fileName, string traceName)
+        {
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.XmlResolver = null;
+            try
+            {
+                xmlDocument.Load(fileName);
+            }
+            catch (XmlException exc)
+            {
+                Trace.WriteLine(traceName, exc);
+                ShowMessageBox(Bratazo.LocalizedText.Get("DIALOG_IMPORT_TITLE", "Import"), exc.Message);
+                return null;
+            }
+            return xmlDocument;
         }
 
 		protected Bratazo.Diagnostics.Trace Trace

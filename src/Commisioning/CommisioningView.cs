@@ -1492,17 +1492,9 @@ namespace BRATAZO.Dalie64PlugIn.Commisioning
                     {
                         using (new WaitCursor())
                         {
-                            XmlDocument doc = new XmlDocument();
-                            doc.XmlResolver = null;
-                            try
+                            XmlDocument doc = LoadImportFile(fileDialog.FileName, "ImportParameter");
+                            if (doc == null)
                             {
-                                doc.Load(fileDialog.FileName);
-                            }
-                            catch (XmlException exc)
-                            {
-                                // A damaged or non-XML file is reported, and nothing is imported.
-                                Trace.WriteLine("ImportParameter", exc);
-                                ShowMessageBox(Bratazo.LocalizedText.Get("DIALOG_IMPORT_TITLE", "Import"), exc.Message);
                                 Trace.Leave("ImportParameter");
                                 return;
                             }

@@ -261,19 +261,9 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                 {
                     using (new WaitCursor())
                     {
-                        XmlDocument xmlDocument = new XmlDocument();
-                        // With no resolver, the XML file cannot pull in external DTDs or entities
-                        // while it loads.
-                        xmlDocument.XmlResolver = null;
-                        try
+                        XmlDocument xmlDocument = LoadImportFile(dialog.FileName, "ImportAll");
+                        if (xmlDocument == null)
                         {
-                            xmlDocument.Load(dialog.FileName);
-                        }
-                        catch (XmlException exc)
-                        {
-                            // A damaged or non-XML file is reported, and nothing is imported.
-                            Trace.WriteLine("ImportAll", exc);
-                            ShowMessageBox(Bratazo.LocalizedText.Get("DIALOG_IMPORT_TITLE", "Import"), exc.Message);
                             Trace.Leave("ImportAll");
                             return;
                         }
@@ -406,17 +396,9 @@ namespace BRATAZO.Dalie64PlugIn.Parameter
                 {
                     using (new WaitCursor())
                     {
-                        XmlDocument xmlDocument = new XmlDocument();
-                        xmlDocument.XmlResolver = null;
-                        try
+                        XmlDocument xmlDocument = LoadImportFile(dialog.FileName, "ImportParameter");
+                        if (xmlDocument == null)
                         {
-                            xmlDocument.Load(dialog.FileName);
-                        }
-                        catch (XmlException exc)
-                        {
-                            // A damaged or non-XML file is reported, and nothing is imported.
-                            Trace.WriteLine("ImportParameter", exc);
-                            ShowMessageBox(Bratazo.LocalizedText.Get("DIALOG_IMPORT_TITLE", "Import"), exc.Message);
                             Trace.Leave("ImportParameter");
                             return;
                         }
